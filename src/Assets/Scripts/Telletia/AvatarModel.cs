@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum AvatarModel
+{
+    None,Bert,Bertha,Elsa,Eric,Maxime,Sonia, Rhino, Kevin,Salamandre
+}

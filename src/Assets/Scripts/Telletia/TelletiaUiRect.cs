@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TelletiaUiRectAnimState
+{
+    Closed,
+    Closing,
+    Opening,
+    Opened
+}
