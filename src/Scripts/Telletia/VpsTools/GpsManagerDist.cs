@@ -528,6 +528,37 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 		return true;
 	}
 
+	bool ParseVectorFromString(string vectorAsString, out Vector4 parsedVector, int expectedDimensions, string vectorTarget)
+	{
+		parsedVector = new Vector4();
+		
+		string[] coordAsystr = (string[]) vectorAsString.Split(' ');
+		
+		int l_i_numberOfParsedParameters = coordAsystr.Length;
+		
+		if(l_i_numberOfParsedParameters != expectedDimensions || expectedDimensions > 4)
+			return false;
+		
+		float[] coordAsfloat = new float[4];
+		for (int i = 0; i < expectedDimensions; i++)
+		{
+			try
+			{
+				coordAsfloat[i] = float.Parse(coordAsystr[i], NumberStyles.Any, CultureInfo.InvariantCulture);
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+		
+		parsedVector.x = coordAsfloat[0];
+		parsedVector.y = coordAsfloat[1];
+		parsedVector.z = coordAsfloat[2];
+		parsedVector.w = coordAsfloat[3];
+		return true;
+	}
+
 /*******************************************************************************************************************************************************
  *                                                    END PARSE METHODS                                                                          *
  *******************************************************************************************************************************************************/

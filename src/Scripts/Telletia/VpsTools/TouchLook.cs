@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// Touch look controller: GyroTouchSwitch switches it on (touch mode) and off (gyroscope mode).
+public class TouchLook : MonoBehaviour {
+}

@@ -1,0 +1,140 @@
+// Stand-in for Unity (not the real engine): Application, AsyncOperation, PlayerPrefs, Handheld and their enums.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		// Host: the platform the player runs on, the streaming assets folder, the network state.
+		public static RuntimePlatform platform { get; set; }
+		public static string streamingAssetsPath { get; set; }
+		public static NetworkReachability internetReachability { get; set; }
+		// Host: the scene names of the build, in order (to know loadedLevel after a load by name).
+		public static List<string> levels = new List<string>();
+
+		public static int loadedLevel { get; private set; }
+		public static ThreadPriority backgroundLoadingPriority { get; set; }
+
+		public static void Quit()
+		{
+			Player.RecordQuit();
+			foreach (MonoBehaviour mb in Player.LiveBehaviours())
+				mb.CallMessage("OnApplicationQuit", null, false);
+		}
+
+		public static void OpenURL(string url) { Player.RecordUrl(url); }
+
+		// Scenes are not written: a load records the level and sets loadedLevel.
+		public static void LoadLevel(int index)
+		{
+			Player.RecordLevel(index.ToString());
+			loadedLevel = index;
+		}
+
+		public static AsyncOperation LoadLevelAsync(string levelName)
+		{
+			Player.RecordLevel(levelName);
+			return new AsyncOperation(3, delegate {
+				if (levels.Contains(levelName))
+					loadedLevel = levels.IndexOf(levelName);
+			});
+		}
+
+		internal static void ResetState()
+		{
+			platform = RuntimePlatform.WindowsPlayer;
+			streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			levels.Clear();
+			loadedLevel = 0;
+			backgroundLoadingPriority = ThreadPriority.Normal;
+			AsyncOperation.pending.Clear();
+		}
+
+		static Application() { ResetState(); }
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+	}
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
+	// An operation done after a number of frames, its progress rising meanwhile.
+	public class AsyncOperation : YieldInstruction
+	{
+		internal static List<AsyncOperation> pending = new List<AsyncOperation>();
+		int frames, framesDone;
+		Action onDone;
+
+		internal AsyncOperation(int frames, Action onDone)
+		{
+			this.frames = frames;
+			this.onDone = onDone;
+			if (frames > 0)
+				pending.Add(this);
+			else
+				Finish();
+		}
+
+		public bool isDone { get; private set; }
+		public float progress { get { return isDone ? 1f : (float)framesDone / frames; } }
+		public int priority { get; set; }
+
+		void Finish()
+		{
+			isDone = true;
+			if (onDone != null)
+				onDone();
+		}
+
+		// Called at the start of each frame.
+		internal static void Tick()
+		{
+			foreach (AsyncOperation op in pending.ToArray()) {
+				if (++op.framesDone < op.frames)
+					continue;
+				pending.Remove(op);
+				op.Finish();
+			}
+		}
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, float> floats = new Dictionary<string, float>();
+
+		public static void SetFloat(string key, float value) { floats[key] = value; }
+
+		public static float GetFloat(string key, float defaultValue = 0f)
+		{
+			float v;
+			return floats.TryGetValue(key, out v) ? v : defaultValue;
+		}
+
+		public static bool HasKey(string key) { return floats.ContainsKey(key); }
+
+		internal static void ResetState() { floats.Clear(); }
+	}
+
+	public static class Handheld
+	{
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+		{
+			Player.RecordMovie(path);
+			return true;
+		}
+
+		public static void StartActivityIndicator() { Player.RecordActivityIndicator(true); }
+		public static void StopActivityIndicator() { Player.RecordActivityIndicator(false); }
+	}
+
+	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+
+	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+}
