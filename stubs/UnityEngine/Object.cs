@@ -120,7 +120,10 @@ namespace UnityEngine
 						found.Add(c);
 				}
 			}
-			return found.ToArray();
+			// An array of the type asked for, as Unity gives (scripts cast it: "as T[]").
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 	}
 

@@ -124,7 +124,7 @@ public class LoadingGui : MonoBehaviour
 			anchor == TextAnchor.UpperCenter ||
 			anchor == TextAnchor.UpperRight)
 		{
-			progressbarRect.y = Screen.height + progressbarAnchorOffset.y;
+			progressbarRect.y = progressbarAnchorOffset.y;
 		}
 		else if (anchor == TextAnchor.MiddleLeft ||
 			anchor == TextAnchor.MiddleCenter ||
@@ -136,7 +136,7 @@ public class LoadingGui : MonoBehaviour
 			anchor == TextAnchor.LowerCenter ||
 			anchor == TextAnchor.LowerRight)
 		{
-			progressbarRect.y = progressbarAnchorOffset.y;
+			progressbarRect.y = Screen.height + progressbarAnchorOffset.y;
 		}
 	}
 	
