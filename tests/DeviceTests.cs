@@ -466,7 +466,7 @@ public class DeviceTests : IDisposable
 	}
 
 	// The arrows stay within their limits: radius 1, height 0.75 (the collision mesh offset when
-	// clamped to it), 5°; Done saves the offset as the height; No resets it all and opens the menu.
+	// clamped to it), 5° and, turning left, -5°; Done saves the offset as the height; No resets it all and opens the menu.
 	[Fact]
 	public void GpsCalibrationLimitsAndNo()
 	{
@@ -488,6 +488,9 @@ public class DeviceTests : IDisposable
 		Near(new Vector3(1, 0, 0), custom.customGpsStartPoint.localPosition, 1e-4f);
 		Assert.Equal(0.75f, nav.meshHeightOffset);
 		Assert.Equal(5f, custom.arGameObject.localRotation.eulerAngles.y, 3);
+		Hold(550, 450, 6);
+		Assert.Equal(355f, custom.arGameObject.localRotation.eulerAngles.y, 3);
+		Hold(750, 450, 4);
 		custom.SetGpsDone();
 		Assert.Equal(0.75f, PlayerPrefs.GetFloat("Custom_gpsPositionY"));
 

@@ -247,7 +247,7 @@ public class CustomGpsBehaviour : MonoBehaviour {
 	}
 
 	private void UpdateCustomRotation() {
-		float rotation = arGameObject.localRotation.eulerAngles.y;
+		float rotation = (arGameObject.localRotation.eulerAngles.y + 180f) % 360f - 180f;
 		rotation = gpsRotationLimit.Clamp( rotation + arrows.Axis.x * maxRotationSpeed * Time.deltaTime);
 		arGameObject.localRotation = Quaternion.Euler( 0f, rotation, 0f);
 	}
