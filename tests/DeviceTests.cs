@@ -357,7 +357,7 @@ public class DeviceTests : IDisposable
 	}
 
 	// J42: the up arrow held 2 s at 1 m/s moves the start point 2 m along the 360 camera (east),
-	// the right one held 1 s at 10°/s turns the model 10°; Done saves them; back in GPS mode
+	// then 1 s at 0.5 m/s raises it 0.5 m, the right one held 1 s at 10°/s turns the model 10°; Done saves them; back in GPS mode
 	// after leaving it, the Yes of the restore window brings them back.
 	[Fact]
 	public void GpsCalibrationIsSavedAndRestored()
@@ -369,11 +369,13 @@ public class DeviceTests : IDisposable
 		ClickAndRun("Set On");
 		ClickAndRun("Position");
 		Hold(650, 350, 4);
+		ClickAndRun("Height");
+		Hold(650, 350, 2);
 		ClickAndRun("Rotation");
 		Hold(750, 450, 2);
 		ClickAndRun("Done");
-		Near(new Vector3(2, 0, 0), custom.customGpsStartPoint.localPosition, 1e-4f);
-		Assert.Equal(2f, PlayerPrefs.GetFloat("Custom_gpsPositionX"), 4);
+		Near(new Vector3(2, 0.5f, 0), custom.customGpsStartPoint.localPosition, 1e-4f);
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("Custom_gpsPositionY"), 4);
 		Assert.Equal(10f, PlayerPrefs.GetFloat("Custom_gpsCustomRotation"), 3);
 
 		nav.State = NavManager.NavState.none;
@@ -383,7 +385,7 @@ public class DeviceTests : IDisposable
 		custom.SetGpsMode();
 		Player.Frame(0.5f);
 		ClickAndRun("Yes");
-		Near(new Vector3(2, 0, 0), custom.customGpsStartPoint.localPosition, 1e-4f);
+		Near(new Vector3(2, 0.5f, 0), custom.customGpsStartPoint.localPosition, 1e-4f);
 		Assert.Equal(10f, custom.arGameObject.localRotation.eulerAngles.y, 3);
 		Assert.False(MyGuiWindowManager.instance.isAnyWindowVisible());
 	}

@@ -235,7 +235,7 @@ public class CustomGpsBehaviour : MonoBehaviour {
 	}
 
 	private void UpdateCustomHauteur() {
-		float deltaHauteur = arrows.Axis.y * maxPositionSpeed * Time.deltaTime;
+		float deltaHauteur = arrows.Axis.y * maxHauteurSpeed * Time.deltaTime;
 
 		if( manager.clampGpsToCollisionMesh) {
 			manager.meshHeightOffset = gpsHauteurLimit.Clamp( manager.meshHeightOffset + deltaHauteur);
