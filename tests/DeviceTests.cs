@@ -19,7 +19,7 @@ public class DeviceTests : IDisposable
 	public void Dispose()
 	{
 		// no script threw nor logged an error (a message without receiver, say)
-		Assert.DoesNotContain(Debug.logged, l => l.StartsWith("[Exception]") || l.StartsWith("[Error]"));
+		Assert.DoesNotContain(Player.Log, l => l.StartsWith("[Exception]") || l.StartsWith("[Error]"));
 		if (Directory.Exists(dir))
 			Directory.Delete(dir, true);
 	}

@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The GUI jobs (J1-J17), driven through the engine stand-in's Player.
-public class GuiTests
+public class GuiTests : IDisposable
 {
 	// Records the messages its object receives.
 	public class Inbox : MonoBehaviour
@@ -24,6 +24,12 @@ public class GuiTests
 	{
 		Player.Reset();
 		inbox = Add<Inbox>(new GameObject("inbox"));
+	}
+
+	// No script may have thrown during the test.
+	public void Dispose()
+	{
+		Assert.DoesNotContain(Player.Log, l => l.StartsWith("[Exception]"));
 	}
 
 	static T Add<T>(GameObject go) where T : Component
