@@ -11,8 +11,8 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get; set; }
 		public static string streamingAssetsPath { get; set; }
 		public static NetworkReachability internetReachability { get; set; }
-		// Host: the scene names of the build, in order (to know loadedLevel after a load by name).
-		public static List<string> levels = new List<string>();
+		// The scene names of the build, in order (to know loadedLevel after a load by name).
+		internal static List<string> levels = new List<string>();
 
 		public static int loadedLevel { get; private set; }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
@@ -58,12 +58,12 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+		WindowsPlayer = 2, Android = 11
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { Low = 0, Normal = 2, High = 4 }
 
 	// An operation done after a number of frames, its progress rising meanwhile.
 	public class AsyncOperation : YieldInstruction
@@ -82,8 +82,8 @@ namespace UnityEngine
 				Finish();
 		}
 
-		public bool isDone { get; private set; }
-		public float progress { get { return isDone ? 1f : (float)framesDone / frames; } }
+		internal bool isDone { get; private set; }
+		internal float progress { get { return isDone ? 1f : (float)framesDone / frames; } }
 		public int priority { get; set; }
 
 		void Finish()
@@ -134,7 +134,7 @@ namespace UnityEngine
 		public static void StopActivityIndicator() { Player.RecordActivityIndicator(false); }
 	}
 
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+	public enum FullScreenMovieControlMode { Full }
 
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+	public enum FullScreenMovieScalingMode { AspectFit = 1 }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public float fieldOfView { get; set; } = 60f;
+		internal float fieldOfView { get; set; } = 60f;
 
 		// Normalized view rect; pixelRect follows the screen size.
 		Rect view = new Rect(0f, 0f, 1f, 1f);

@@ -24,8 +24,8 @@ namespace UnityEngine
 	{
 		public int left { get; set; }
 		public int right { get; set; }
-		public int top { get; set; }
-		public int bottom { get; set; }
+		internal int top { get; set; }
+		internal int bottom { get; set; }
 
 		public Rect Remove(Rect rect)
 		{

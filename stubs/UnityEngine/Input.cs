@@ -39,7 +39,7 @@ namespace UnityEngine
 		public static Gyroscope gyro { get { return gyroscope; } }
 		public static Compass compass { get { return compassSensor; } }
 
-		// Host: the fingers on the screen from now on. Ended/Canceled touches last one frame;
+		// Host: the fingers on the screen from now on. Ended touches last one frame;
 		// the others stay (Stationary, no delta) until the host sets new ones.
 		public static void SetTouches(params Touch[] list)
 		{
@@ -75,7 +75,7 @@ namespace UnityEngine
 					axes.Remove(k);
 			List<Touch> left = new List<Touch>();
 			foreach (Touch t in touchList) {
-				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
+				if (t.phase == TouchPhase.Ended)
 					continue;
 				Touch s = t;
 				s.phase = TouchPhase.Stationary;
@@ -109,12 +109,11 @@ namespace UnityEngine
 		public TouchPhase phase;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319
+		Escape = 27
 	}
 
 	public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
@@ -122,7 +121,6 @@ namespace UnityEngine
 	public struct LocationInfo
 	{
 		public float latitude, longitude, altitude, horizontalAccuracy, verticalAccuracy;
-		public double timestamp;
 	}
 
 	public class LocationService

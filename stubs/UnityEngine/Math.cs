@@ -51,9 +51,9 @@ namespace UnityEngine
 
 	public struct Color
 	{
-		public float r;
-		public float g;
-		public float b;
+		internal float r;
+		internal float g;
+		internal float b;
 		public float a;
 
 		public Color(float r, float g, float b, float a)
@@ -101,17 +101,6 @@ namespace UnityEngine
 			this.b = b;
 			this.a = a;
 		}
-
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-		public static implicit operator Color(Color32 c)
-		{
-			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		}
-
-		static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
 
 		public override string ToString()
 		{

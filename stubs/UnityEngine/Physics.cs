@@ -9,12 +9,12 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; internal set; }
 		public Transform transform { get; internal set; }
-		public float distance { get; internal set; }
+		internal float distance { get; set; }
 	}
 
 	public struct LayerMask
 	{
-		public int value { get; set; }
+		internal int value { get; set; }
 
 		public static implicit operator int(LayerMask mask)
 		{

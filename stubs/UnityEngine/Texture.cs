@@ -17,7 +17,7 @@ namespace UnityEngine
 		public virtual int height { get { return 0; } }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
 
 	// Pixels are kept as in Unity: row 0 is the bottom row.
 	public class Texture2D : Texture
