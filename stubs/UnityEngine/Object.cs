@@ -521,6 +521,10 @@ namespace UnityEngine
 				Debug.LogException(e.InnerException);
 				return null;
 			}
+			catch (ArgumentException) {
+				Debug.LogError("Failed to call function " + method.Name + " of class " + GetType().Name + ": wrong parameter type");
+				return null;
+			}
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
