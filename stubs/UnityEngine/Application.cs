@@ -11,9 +11,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get; set; }
 		public static string streamingAssetsPath { get; set; }
 		public static NetworkReachability internetReachability { get; set; }
-		// The scene names of the build, in order (to know loadedLevel after a load by name).
-		internal static List<string> levels = new List<string>();
-
 		public static int loadedLevel { get; private set; }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 
@@ -36,10 +33,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
 			Player.RecordLevel(levelName);
-			return new AsyncOperation(3, delegate {
-				if (levels.Contains(levelName))
-					loadedLevel = levels.IndexOf(levelName);
-			});
+			return new AsyncOperation(3);
 		}
 
 		internal static void ResetState()
@@ -47,7 +41,6 @@ namespace UnityEngine
 			platform = RuntimePlatform.WindowsPlayer;
 			streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			levels.Clear();
 			loadedLevel = 0;
 			backgroundLoadingPriority = ThreadPriority.Normal;
 			AsyncOperation.pending.Clear();
@@ -70,28 +63,19 @@ namespace UnityEngine
 	{
 		internal static List<AsyncOperation> pending = new List<AsyncOperation>();
 		int frames, framesDone;
-		Action onDone;
 
-		internal AsyncOperation(int frames, Action onDone)
+		internal AsyncOperation(int frames)
 		{
 			this.frames = frames;
-			this.onDone = onDone;
 			if (frames > 0)
 				pending.Add(this);
 			else
-				Finish();
+				isDone = true;
 		}
 
 		internal bool isDone { get; private set; }
 		internal float progress { get { return isDone ? 1f : (float)framesDone / frames; } }
 		public int priority { get; set; }
-
-		void Finish()
-		{
-			isDone = true;
-			if (onDone != null)
-				onDone();
-		}
 
 		// Called at the start of each frame.
 		internal static void Tick()
@@ -100,7 +84,7 @@ namespace UnityEngine
 				if (++op.framesDone < op.frames)
 					continue;
 				pending.Remove(op);
-				op.Finish();
+				op.isDone = true;
 			}
 		}
 	}

@@ -245,7 +245,7 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			cache.Clear();
-			return new AsyncOperation(0, null);
+			return new AsyncOperation(0);
 		}
 
 		internal static void ResetState()
