@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		static Touch[] touchList = new Touch[0];
 		static Vector3 mouse;
-		static bool[] held = new bool[3], wasHeld = new bool[3];
+		static bool[] held = new bool[3];
 		static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static Dictionary<string, float> axes = new Dictionary<string, float>();
 		static LocationService locationService = new LocationService();
@@ -55,10 +55,6 @@ namespace UnityEngine
 		// Host: an axis value; "Mouse ..." axes are per-frame deltas, cleared after the frame.
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
-		// For the GUI: a button pressed or released since the last frame.
-		internal static bool MouseWentDown(int button) { return held[button] && !wasHeld[button]; }
-		internal static bool MouseWentUp(int button) { return !held[button] && wasHeld[button]; }
-
 		internal static void BeginFrame()
 		{
 			locationService.Tick();
@@ -69,7 +65,6 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			keysDown.Clear();
-			Array.Copy(held, wasHeld, held.Length);
 			foreach (string k in new List<string>(axes.Keys))
 				if (k.StartsWith("Mouse"))
 					axes.Remove(k);
@@ -90,7 +85,6 @@ namespace UnityEngine
 			touchList = new Touch[0];
 			mouse = Vector3.zero;
 			held = new bool[3];
-			wasHeld = new bool[3];
 			keysDown.Clear();
 			axes.Clear();
 			locationService = new LocationService();
