@@ -113,7 +113,6 @@ namespace UnityEngine
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public const float Infinity = float.PositiveInfinity;
 		// stand-in helper
-		internal const float Rad2Deg = (float)(180.0 / Math.PI);
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
