@@ -357,8 +357,8 @@ public class DeviceTests : IDisposable
 	}
 
 	// J42: the up arrow held 2 s at 1 m/s moves the start point 2 m along the 360 camera (east),
-	// then 1 s at 0.5 m/s raises it 0.5 m, the right one held 1 s at 10°/s turns the model 10°; Done saves them; back in GPS mode
-	// after leaving it, the Yes of the restore window brings them back.
+	// then 1 s at 0.5 m/s raises it 0.5 m, the right one held 1 s at 10°/s turns the model 10°;
+	// Done saves them; back in GPS mode after leaving it, the Yes of the restore window brings them back.
 	[Fact]
 	public void GpsCalibrationIsSavedAndRestored()
 	{
@@ -468,7 +468,8 @@ public class DeviceTests : IDisposable
 	}
 
 	// The arrows stay within their limits: radius 1, height 0.75 (the collision mesh offset when
-	// clamped to it), 5° and, turning left, -5°; Done saves the offset as the height; No resets it all and opens the menu.
+	// clamped to it), 5° and, turning left, -5°; Done saves the offset as the height; No resets it
+	// all and opens the menu.
 	[Fact]
 	public void GpsCalibrationLimitsAndNo()
 	{
