@@ -137,6 +137,17 @@ public class DeviceTests : IDisposable
 		Assert.Equal(6, grab.height);
 		Color32 p = grab.GetPixels32()[47];
 		Assert.Equal(new byte[] { 47, 10, 20, 255 }, new[] { p.r, p.g, p.b, p.a });
+
+		// a 16x9 frame, across the screen's width in portrait: the view's width is the frame's height
+		WebCamTexture.SetFrame("front", 16, 9, new Color32[144]);
+		Player.Frame(0.02f);
+		Assert.Equal(800f / 480 * 9 / 16, camera.orthographicSize, 4);
+		// landscape, perspective: wider than the screen, it takes the view's height (990 tan 30°)
+		camera.orthographic = false;
+		Screen.SetResolution(800, 480, true);
+		Screen.orientation = ScreenOrientation.LandscapeLeft;
+		Player.Frame(0.02f);
+		Near(new Vector3(1016.14f, 1016.14f, 571.58f), t.localScale, 0.05f);
 	}
 
 	// ChangeWebcam moves to the back camera (neither turned nor mirrored, its frame grabbed);

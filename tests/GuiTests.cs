@@ -325,6 +325,7 @@ public class GuiTests : IDisposable
 		items[1].blink(0.5f);
 		Player.Frame(0.6f);
 		Assert.Equal(0f, Find(d => d.Text == "g1").Color.a);
+		Assert.Equal(1f, Find(d => d.Text == "r").Color.a);
 		Player.Frame(0.6f);
 		Player.Frame(0.6f);
 		Assert.Equal(1f, Find(d => d.Text == "g1").Color.a);
@@ -335,7 +336,7 @@ public class GuiTests : IDisposable
 	public void MainMenuOpensAndItemClicks()
 	{
 		MainMenuItem map = new MainMenuItem { size = new Vector2(80, 40), itemContent = new GUIContent("Map"), message = Say("map"),
-			fadeInTime = 1, offsetPosIn = new Vector2(50, 0), groupButton = 1 };
+			fadeInTime = 1, offsetPosIn = new Vector2(50, 0), offsetPosOut = new Vector2(0, -30), groupButton = 1 };
 		MainMenuSimple menu = Make<MainMenuSimple>(c => {
 			c.guiSkin = new GUISkin();
 			c.spacing = 10;
@@ -358,6 +359,11 @@ public class GuiTests : IDisposable
 		Player.Click("Set Off");
 		Player.Frame(0.02f);
 		Assert.Equal(new[] { "open", "map", "close" }, inbox.got);
+		// faded out, then opened at once: back at its place
+		Player.Frame(0.02f);
+		menu.OpenMenu(false);
+		Player.Frame(0.02f);
+		AssertRect(110, 0, 80, 40, Find(d => d.Text == "Map").Rect);
 	}
 
 	[Fact]
@@ -398,8 +404,8 @@ public class GuiTests : IDisposable
 		loading.LoadingPercent = 0.5f;
 		Player.Frame(0.02f);
 		AssertRect(0, 0, 800, 600, Find(d => d.Texture == "splash").Rect);
-		AssertRect(10, 10, 200, 20, Find(d => d.Style == "progressbarForground").Rect);
-		Assert.Equal(-100, loading.skin.FindStyle("progressbarForground").overflow.right);
+		// the fill, half the bar
+		AssertRect(10, 10, 100, 20, Find(d => d.Style == "progressbarForground").Rect);
 		Assert.StartsWith("50", Find(d => d.Text.Contains("%")).Text);
 	}
 

@@ -184,11 +184,13 @@ public class InteractionTests : IDisposable
 		Receiver r = go.AddComponent<Receiver>();
 		audios.autoPlay = audios.sendMsgWhenDone = true;
 		audios.delay = 0;
+		audios.volume = 0.4f;
 		audios.message.message = "A";
 		audios.sources = new[] { Clip("intro", 1), Clip("outro", 2) };
 		go.SetActive(true);
 		Run(1);
 		Assert.Equal("intro", go.GetComponent<AudioSource>().clip.name);
+		Assert.Equal(0.4f, go.GetComponent<AudioSource>().volume);
 		Assert.True(audios.IsPlaying());
 		Run(4);
 		Assert.Equal("outro", go.GetComponent<AudioSource>().clip.name);
@@ -198,6 +200,17 @@ public class InteractionTests : IDisposable
 		Run(1);
 		Assert.False(audios.IsPlaying());
 		Assert.Equal(new[] { "A" }, r.got);
+		// Stop ends the sequence and its message: one message, then silence
+		audios.PlayAllVideo();
+		Run(2);
+		Assert.True(audios.Stop(true));
+		Run(14);
+		Assert.False(audios.IsPlaying());
+		audios.PlayCustomAudio(Clip("custom", 1));
+		Run(2);
+		audios.Stop(false);
+		Run(4);
+		Assert.Equal(new[] { "A", "A" }, r.got);
 	}
 
 	// J23
@@ -399,6 +412,24 @@ public class InteractionTests : IDisposable
 		Player.Frame(0.02f);
 		Assert.True(menu.enabled && touch.enabled);
 		Assert.False(gyro.enabled);
+		// touch mode: a drag to the right turns the camera left, the second drag twice as far
+		cam.transform.rotation = Quaternion.identity;
+		float first = Drag(cam, 40, 0), second = Drag(cam, 80, 0) - first;
+		Assert.True(first < 0 && Math.Abs(second - 2 * first) < 1e-3f);
+		// a drag up tilts it down, without roll
+		Drag(cam, 0, 30);
+		Assert.True(cam.transform.forward.y < 0);
+		Assert.Equal(0f, cam.transform.right.y, 4);
+	}
+
+	// One frame of a one-finger drag; the object's heading after it (degrees, to the right).
+	static float Drag(GameObject go, float x, float y)
+	{
+		Input.SetTouches(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(x, y) });
+		Player.Frame(0.02f);
+		Input.SetTouches();
+		Vector3 f = go.transform.forward;
+		return (float)(Math.Atan2(f.x, f.z) * 180 / Math.PI);
 	}
 
 	static Animation Animated(string clip, float length, WrapMode wrap)

@@ -191,6 +191,9 @@ namespace UnityEngine
 		{
 			if (Event.current.type != EventType.Repaint)
 				return;
+			// a style's background covers the rect grown by its overflow
+			if (style != null)
+				r = Rect.MinMaxRect(r.xMin - style.overflow.left, r.yMin - style.overflow.top, r.xMax + style.overflow.right, r.yMax + style.overflow.bottom);
 			DrawnItem item = new DrawnItem(kind, ScreenRect(r), text ?? "", tex != null ? tex.name : null, style != null ? style.name : "", color);
 			if (at < 0)
 				Player.Drawn.Add(item);

@@ -207,7 +207,7 @@ namespace UnityEngine
 				else {
 					if (mb.enabled)
 						mb.CallMessage("OnDisable", null, false);
-					mb.StopCoroutines();
+					mb.StopAllCoroutines();
 				}
 			}
 			foreach (Transform child in transform.children.ToArray()) {
@@ -422,7 +422,7 @@ namespace UnityEngine
 					mb.CallMessage("OnDestroy", null, false);
 			}
 			if (mb != null)
-				mb.StopCoroutines();
+				mb.StopAllCoroutines();
 			destroyed = true;
 		}
 	}
@@ -541,7 +541,7 @@ namespace UnityEngine
 			return method == null ? null : Call(method, null, false) as Coroutine;
 		}
 
-		internal void StopCoroutines()
+		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in coroutines)
 				co.done = true;

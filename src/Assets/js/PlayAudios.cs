@@ -51,6 +51,7 @@ public class PlayAudios : MonoBehaviour {
 	IEnumerator PlayAllAudioCoroutine(){
 		foreach(AudioClip clip in sources){
 			audio.clip = clip;
+			audio.volume = volume;
 			audio.Play();
 			yield return new WaitForSeconds(audio.clip.length);
 		}
@@ -69,6 +70,8 @@ public class PlayAudios : MonoBehaviour {
 		if(!audio.isPlaying) return false;
 		audio.Stop();
 		audio.clip = null;
+		StopAllCoroutines();
+		CancelInvoke();
 		if(sendMsgWhenDone && sendMsgIfRequired)
 			message.Send();
 		return true;

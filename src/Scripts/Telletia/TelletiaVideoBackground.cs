@@ -376,6 +376,10 @@ public class TelletiaVideoBackground : MonoBehaviour {
 				sizeOrto = 1;
 			}
 			
+			// the fitted axis runs across the picture's height, which is height / width of its width
+			if( ShouldFitWidth() != ( mScreenWidth > mScreenHeight ) )
+				sizeOrto *= (float)currentTextureHeight / (float)currentTextureWidth;
+			
 			m_Camera.orthographicSize = sizeOrto;
 			
 			float currentOffsetDistance = 0;
@@ -433,6 +437,10 @@ public class TelletiaVideoBackground : MonoBehaviour {
 			{
 				gameObject.transform.localScale *= ( distBR.y - distTL.y ) / 2;
 			}
+			
+			// the fitted axis runs across the picture's height (the mesh's height is already height / width)
+			if( ShouldFitWidth() != ( mScreenWidth > mScreenHeight ) )
+				gameObject.transform.localScale *= (float)currentTextureWidth / (float)currentTextureHeight;
 		}
 	}
 	

@@ -77,7 +77,9 @@ public class BasicMenuButton : MonoBehaviour {
 		else
 			GUILayout.BeginVertical();
 		
+		Color guiColor = GUI.color;
 		foreach ( buttonItem buttonItem in items ) {
+			GUI.color = guiColor;
             if (buttonItem.state == buttonItem.buttonItemState.Inactive) continue;
             if (buttonItem.isBlinking) {
                 buttonItem.remainingBlinkTime -= Time.deltaTime;

@@ -102,6 +102,7 @@ public class MainMenuItem
 	{
 		isFadingIn = false;
 		currentAlpha = 1;
+		currentOffset = new Vector2 (0, 0);
 	}
 	
 	public void CloseImmediate()
