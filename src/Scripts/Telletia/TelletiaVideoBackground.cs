@@ -376,7 +376,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 				sizeOrto = 1;
 			}
 			
-			// the fitted axis runs across the picture's height, which is height / width of its width
+			// the fitted axis runs across the picture's height: scale the size by height / width
 			if( ShouldFitWidth() != ( mScreenWidth > mScreenHeight ) )
 				sizeOrto *= (float)currentTextureHeight / (float)currentTextureWidth;
 			
@@ -438,7 +438,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 				gameObject.transform.localScale *= ( distBR.y - distTL.y ) / 2;
 			}
 			
-			// the fitted axis runs across the picture's height (the mesh's height is already height / width)
+			// the fitted axis runs across the picture's height (the mesh's is already height / width): scale by width / height
 			if( ShouldFitWidth() != ( mScreenWidth > mScreenHeight ) )
 				gameObject.transform.localScale *= (float)currentTextureWidth / (float)currentTextureHeight;
 		}
