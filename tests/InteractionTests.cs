@@ -211,6 +211,22 @@ public class InteractionTests : IDisposable
 		audios.Stop(false);
 		Run(4);
 		Assert.Equal(new[] { "A", "A" }, r.got);
+		// a clip by id, a custom clip or play-all again ends the running sequence
+		audios.PlayAllVideo();
+		Run(1);
+		audios.PlayAudioById(0);
+		Run(4);
+		Assert.Equal("intro", go.GetComponent<AudioSource>().clip.name);
+		audios.PlayAllVideo();
+		Run(1);
+		audios.PlayCustomAudio(Clip("custom", 1));
+		Run(4);
+		Assert.Equal("custom", go.GetComponent<AudioSource>().clip.name);
+		audios.PlayAllVideo();
+		Run(1);
+		audios.PlayAllVideo();
+		Run(14);
+		Assert.Equal(new[] { "A", "A", "A", "A" }, r.got);
 	}
 
 	// J23
@@ -607,7 +623,7 @@ public class InteractionTests : IDisposable
 	}
 
 	// Negative speed plays back from the end; ClampForever holds the clip and the message comes once
-	// its time is past 1; Rewind goes back to 0.
+	// it is past its end; Rewind goes back to 0.
 	[Fact]
 	public void PlayAnimationBackwardsAndClamped()
 	{
@@ -629,6 +645,14 @@ public class InteractionTests : IDisposable
 		Assert.Equal(2, r.got.Count);
 		play.RewindTargetAnimation();
 		Assert.Equal(0f, clamped["open"].time);
+		// a clamped 2 s clip ends past 2 s; played backwards, past its start
+		Play(Animated("open", 2, WrapMode.ClampForever), 0, 1, r);
+		Run(9);
+		Assert.Equal(2, r.got.Count);
+		Run(2);
+		Play(Animated("open", 1, WrapMode.ClampForever), 0, -1, r);
+		Run(7);
+		Assert.Equal(4, r.got.Count);
 	}
 
 	// J34: 45 degrees a second about its own x, for 2 s, from a turn of 90 about y.

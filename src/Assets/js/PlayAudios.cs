@@ -26,6 +26,7 @@ public class PlayAudios : MonoBehaviour {
 			Debug.Log("Audio Id does not exist");
 			return;
 		}
+		StopAllCoroutines();
 		audio.Stop();
 		audio.clip = sources[id];
 		audio.volume = volume;
@@ -33,6 +34,7 @@ public class PlayAudios : MonoBehaviour {
 	}
 	
 	public void PlayCustomAudio(AudioClip clip){
+		StopAllCoroutines();
 		audio.Stop();
 		audio.clip = clip;
 		audio.volume = volume;
@@ -45,6 +47,7 @@ public class PlayAudios : MonoBehaviour {
 	
 	public void PlayAllVideo(){
 		if(sources.Length == 0) return;
+		StopAllCoroutines();
 		StartCoroutine(PlayAllAudioCoroutine());
 	}
 	

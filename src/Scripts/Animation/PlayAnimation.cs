@@ -36,7 +36,7 @@ public class PlayAnimation : MonoBehaviour
 	{
 		if( playing == true )
 		{
-			if( ( target[animationName].wrapMode == WrapMode.ClampForever && target[ animationName ].time > 1.0f ) ||
+			if( ( target[animationName].wrapMode == WrapMode.ClampForever && ( animSpeed < 0 ? target[ animationName ].normalizedTime < 0f : target[ animationName ].normalizedTime > 1.0f ) ) ||
 			   !target.IsPlaying( animationName ) )
 			{
 				//sendMessage to others

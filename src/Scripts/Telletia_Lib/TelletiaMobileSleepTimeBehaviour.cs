@@ -24,7 +24,7 @@ public class TelletiaMobileSleepTimeBehaviour : MonoBehaviour
 
     void OnDisable()
     {
-        if (restoreValueOnDisable)
+        if (restoreValueOnDisable && !autoDisable)
             Screen.sleepTimeout = oldValue;
     }
 }
