@@ -287,7 +287,7 @@ public class ImagesGalleryTouch : MonoBehaviour
 
         string link;
 
-        if (useStreamingAssetFolfer)
+        if (streamFromDisk || useStreamingAssetFolfer)
         {
             Debug.Log("Loading streamed imagefolder :" + Application.streamingAssetsPath + "/" + baseAdress);
             link = Application.streamingAssetsPath + "/" + baseAdress;
@@ -715,7 +715,7 @@ public class ImagesGalleryTouch : MonoBehaviour
                 {
                     string onlineVideoLink = baseAdress + videoPath;
                    
-                    if (streamFromDisk && useStreamingAssetFolfer)
+                    if (streamFromDisk || useStreamingAssetFolfer)
                     {
                         Debug.Log("Starting video : " + onlineVideoLink);      
                         Handheld.PlayFullScreenMovie(onlineVideoLink, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit);
@@ -735,8 +735,9 @@ public class ImagesGalleryTouch : MonoBehaviour
         {
             if (loadWaitPicture.image!=null || loadWaitPicture.text!= string.Empty)
             {
-                float loadSizeScale = Mathf.Min((rect.width * videoButtonSizeRatio) / loadWaitPicture.image.width, (rect.height * videoButtonSizeRatio) / loadWaitPicture.image.height);
-                Rect scaledPosition = new Rect(0, 0, loadSizeScale * loadWaitPicture.image.width, loadSizeScale * loadWaitPicture.image.height);
+                Vector2 loadSize = loadWaitPicture.image != null ? new Vector2(loadWaitPicture.image.width, loadWaitPicture.image.height) : Vector2.one;
+                float loadSizeScale = Mathf.Min((rect.width * videoButtonSizeRatio) / loadSize.x, (rect.height * videoButtonSizeRatio) / loadSize.y);
+                Rect scaledPosition = new Rect(0, 0, loadSizeScale * loadSize.x, loadSizeScale * loadSize.y);
                 scaledPosition.center = rect.center;
                 Matrix4x4 oldMatrix = GUI.matrix;
                 GUIUtility.RotateAroundPivot(Time.time * speedRotation, scaledPosition.center);
@@ -849,7 +850,7 @@ public class ImagesGalleryTouch : MonoBehaviour
             {
                 AddCache(key,LoadTexture);
             }
-            dlList.RemoveAt(0);
+            dlList.Remove(key);
             yield return new WaitForEndOfFrame();
         }
         streamDownloading = false;

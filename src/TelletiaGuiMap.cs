@@ -50,7 +50,8 @@ public class TelletiaGuiMap : MonoBehaviour
 		}
 
 		Rect screenRect = new Rect(0,0,Screen.width, Screen.height);
-		GUI.DrawTexture( screenRect, backgroundTex, ScaleMode.StretchToFill);
+		if (useBackground)
+			GUI.DrawTexture( screenRect, backgroundTex, ScaleMode.StretchToFill);
 		
 		
 		if (background != null) {

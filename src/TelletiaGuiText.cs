@@ -153,7 +153,7 @@ public class TelletiaGuiText : MonoBehaviour
 			
 			Matrix4x4 oldMatrix = GUI.matrix;
 			GUI.matrix = Matrix4x4.identity;
-			if (!useFixFontSize) {
+			if (!useFixFontSize && toUseStyle.fontSize != 0) {
 				if (useInchUnit) {
 					toUseStyle.fontSize =  Mathf.FloorToInt(fontSizeRange.Clamp(uiManager.ScaleFactor.y*toUseStyle.fontSize*pointFontToInch) / pointFontToInch);
 				} else {

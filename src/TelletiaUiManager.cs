@@ -101,8 +101,8 @@ public class TelletiaUiManager : MonoBehaviour
 		
 		Vector2 _AnchorPosition = getPivotPoint(uiAnchor);
 		
-		Matrix4x4 translateMatrix = Matrix4x4.TRS(_AnchorPosition, Quaternion.identity, Vector3.one)
-			* Matrix4x4.TRS(-_AnchorPosition,Quaternion.identity, _SU );
+		Matrix4x4 translateMatrix = Matrix4x4.TRS(_AnchorPosition, Quaternion.identity, _SU)
+			* Matrix4x4.TRS(-_AnchorPosition,Quaternion.identity, Vector3.one );
 		
 		return  translateMatrix.MultiplyPoint3x4(_point);
 		

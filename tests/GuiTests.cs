@@ -114,6 +114,12 @@ public class GuiTests : IDisposable
 		Player.Frame(0.02f);
 		AssertRect(0, 0, 156.25f, 52.083f, Player.Drawn.Find(d => d.Kind == "Texture").Rect);
 		AssertRect(78.125f, 26.04f, 78.125f, 26.04f, ui.mapToNativeCoord(new Rect(100, 50, 100, 50)));
+		// around a lower right pivot the rect maps to where the texture is drawn
+		ui.uiAnchor = TextAnchor.LowerRight;
+		Player.Frame(0.02f);
+		Rect r = Player.Drawn.Find(d => d.Kind == "Texture").Rect;
+		AssertRect(r.x, r.y, r.width, r.height, ui.mapToNativeCoord(new Rect(0, 0, 200, 100)));
+		Assert.Equal(175f, r.x, 0.01f);
 	}
 
 	[Fact]
@@ -226,7 +232,7 @@ public class GuiTests : IDisposable
 		TelletiaUiManager ui = Add<TelletiaUiManager>(new GameObject("ui"));
 		ui.useScaledUI = true;
 		ui.screenCustomSize = new Vector2(400, 300);
-		Make<TelletiaGuiText>(c => {
+		TelletiaGuiText text = Make<TelletiaGuiText>(c => {
 			c.skin = skin;
 			c.uiManager = ui;
 			c.area = Area(200, 40);
@@ -241,6 +247,11 @@ public class GuiTests : IDisposable
 		Assert.Equal(0f, label.Color.a);
 		Player.Frame(0.5f);
 		Assert.Equal(0.5f, Find(d => d.Text == "a\nb").Color.a, 3);
+		// size 0 is the font's own (12), unscaled: six lines of 16 overflow the 80 px
+		skin.box.fontSize = 0;
+		text.stringText = "1\n2\n3\n4\n5\n6";
+		Player.Frame(0.5f);
+		AssertRect(0, 0, 400, 96, Find(d => d.Text == text.stringText).Rect);
 	}
 
 	// J4: the map fits the screen, a click on an item sends its message; Hide/FadeIn/FadeOut switch its buttons.
@@ -256,6 +267,8 @@ public class GuiTests : IDisposable
 		Player.Frame(0.6f);
 		AssertRect(0, 100, 800, 400, Find(d => d.Texture == "map").Rect);
 		AssertRect(180, 180, 40, 40, Find(d => d.Texture == "pin").Rect);
+		// useBackground is off: no colour behind the map
+		Assert.Equal(2, Player.Drawn.FindAll(d => d.Kind == "Texture").Count);
 		Player.Click(new Vector2(200, 200));
 		Player.Frame(0.6f);
 		Assert.Equal(new[] { "pin" }, inbox.got);
@@ -298,8 +311,9 @@ public class GuiTests : IDisposable
 	public void MenuButtonToggleGroupRepeatBlinkAndLookups()
 	{
 		BasicMenuButton menu = Make<BasicMenuButton>(c => {
-			c.items = new[] { Btn("t", 0, true), Btn("g1", 1), Btn("g2", 1), Btn("r") };
+			c.items = new[] { Btn("t", 0, true), Btn("g1", 1), Btn("g2", 1), Btn("r"), Btn("g3", 1) };
 			c.items[3].repeatButton = true;
+			c.items[4].state = buttonItem.buttonItemState.Inactive;
 			c.isHorizontal = false;
 			c.area = Area(200, 400);
 		});
@@ -310,7 +324,8 @@ public class GuiTests : IDisposable
 		Player.Frame(0.02f);
 		Player.Click("t-off");
 		Player.Frame(0.02f);
-		Assert.Equal(new[] { buttonItem.buttonItemState.On, buttonItem.buttonItemState.Off, buttonItem.buttonItemState.On }, new[] { items[0].state, items[1].state, items[2].state });
+		Assert.Equal(new[] { buttonItem.buttonItemState.On, buttonItem.buttonItemState.Off, buttonItem.buttonItemState.On, buttonItem.buttonItemState.Inactive },
+			new[] { items[0].state, items[1].state, items[2].state, items[4].state });
 		// the repeat button (4th of the column) fires each frame it is held
 		Hold(100, 205, true);
 		Player.Frame(0.02f);

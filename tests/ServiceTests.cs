@@ -191,6 +191,17 @@ public class ServiceTests : IDisposable
 		Assert.True(Player.RunUntil(() => Cached() == "0123456", 0.1f, Wait));
 		Step("Prev", 2);
 		Assert.True(Player.RunUntil(() => Cached().StartsWith("01234560"), 0.1f, Wait));
+		// buffer 1: the next image is pending under its text indicator; closed then, the gallery opens again
+		Player.Reset();
+		g = Gallery(server.Url + "g/", 1, false);
+		g.loadWaitPicture = new GUIContent("wait");
+		Assert.True(Player.RunUntil(() => g.galleryIsOn, 0.02f, Wait));
+		Player.Frame(0.02f);
+		Assert.True(Shown("wait"));
+		Player.Click(new Vector2(750, 50)); // the close button
+		Assert.True(Player.RunUntil(() => Cached() == "01", 0.02f, Wait));
+		Player.Click("Gallery");
+		Assert.True(Player.RunUntil(() => g.galleryIsOn, 0.02f, Wait));
 	}
 
 	// J11: an unknown list folder (404) leaves the gallery closed; a folder on disk is listed as is.
@@ -214,6 +225,18 @@ public class ServiceTests : IDisposable
 		Assert.True(Player.RunUntil(() => g.galleryIsOn, 0.02f, Wait));
 		Player.Frame(0.02f);
 		Assert.Contains(Player.Drawn, d => d.Texture == "x" && d.Rect.Equals(new Rect(0, 100, 800, 400)));
+		// streamFromDisk alone: the folder is listed there too, its video path kept relative
+		Image(Path.Combine(dir, "disk", "vids", "v_VideoPreview.png"), 2, 1);
+		Player.Click(new Vector2(750, 50)); // the close button
+		Player.Frame(0.02f);
+		g.useStreamingAssetFolfer = false;
+		g.baseAdress = "vids/";
+		Player.Click("Gallery");
+		Assert.True(Player.RunUntil(() => g.galleryIsOn, 0.02f, Wait));
+		Player.Frame(0.02f);
+		Player.Click("Play");
+		Player.Frame(0.02f);
+		Assert.Equal(new[] { "vids/v" }, Player.MoviesPlayed);
 	}
 
 	// The OBB downloader on Android, an empty expansion folder, the main OBB in the store (inactive).

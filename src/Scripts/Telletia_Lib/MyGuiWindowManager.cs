@@ -113,6 +113,7 @@ public class MyGuiWindowManager : MonoBehaviour
 			Touch touch = Input.GetTouch(0);
 
 			Vector2 touchPosition = touch.position;
+			touchPosition.y = Screen.height - touchPosition.y;
 			Vector2 estimatePosition = EstimatedTouchDeltaPosition(Input.GetTouch (0));
 			
 			foreach (int id in rectDict.Keys){
@@ -443,25 +444,25 @@ public class MyGuiWindowManager : MonoBehaviour
 			case WindowType.OkCancelBtn:
 				if(GUILayout.Button(OkBtnLabel, btnStyle))
 				{
-					updateListeners(windowID, WindowBtnState.Ok);
 					btnStateDict[windowID] = WindowBtnState.Ok;
+					updateListeners(windowID, WindowBtnState.Ok);
 				}
 				if(GUILayout.Button(CancelBtnLabel, btnStyle))
 				{
-					updateListeners(windowID, WindowBtnState.Cancel);
 					btnStateDict[windowID] = WindowBtnState.Cancel;				
+					updateListeners(windowID, WindowBtnState.Cancel);
 				}
 			break;
 			case WindowType.YesNoBtn:
 				if(GUILayout.Button(YesBtnLabel, btnStyle))
 				{
-					updateListeners(windowID, WindowBtnState.Yes);
 					btnStateDict[windowID] = WindowBtnState.Yes;	
+					updateListeners(windowID, WindowBtnState.Yes);
 				}
 				if(GUILayout.Button(NoBtnLabel, btnStyle))
 				{	
-					updateListeners(windowID, WindowBtnState.No);
 					btnStateDict[windowID] = WindowBtnState.No;	
+					updateListeners(windowID, WindowBtnState.No);
 				}
 			break;
 			default:

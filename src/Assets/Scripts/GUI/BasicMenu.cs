@@ -52,7 +52,7 @@ public class BasicMenuButton : MonoBehaviour {
 	void Start() {
 	}
 	
-	void Disable() {
+	void OnDisable() {
 		foreach( buttonItem bi in items )
 		{
 			bi.isBlinking = false;
@@ -155,7 +155,7 @@ public class BasicMenuButton : MonoBehaviour {
         // If group is 0 then no work to do
         if (currentButton.group == 0) return;
         foreach (buttonItem buttonItem in items) {
-            if (currentButton.group == buttonItem.group) {
+            if (currentButton.group == buttonItem.group && buttonItem.state != buttonItem.buttonItemState.Inactive) {
                 buttonItem.state = buttonItem.buttonItemState.Off;
             }
         }

@@ -39,7 +39,7 @@ public class ChangeMouseCursor : MonoBehaviour {
 	}
 	
 	void OnMouseExit () {
-		if (enabled && isActive) {
+		if (enabled && isMouseOver) {
 			isMouseOver = false;
 			ShowNormalCursor();
 		}

@@ -385,7 +385,8 @@ public class MainMenuSimple : MonoBehaviour
 			{
 				currentScreenOffset = Vector2.Lerp ( anchorAnimationOffsetPos, Vector2.zero, currentTime/AnimationTransitionTime);
 			}
-			currentTime += Time.deltaTime;
+			if (Event.current.type == EventType.Repaint)
+				currentTime += Time.deltaTime;
 			if (currentTime > AnimationTransitionTime)
 			{
 				doTransition = false;
