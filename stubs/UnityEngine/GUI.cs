@@ -71,7 +71,7 @@ namespace UnityEngine
 		public static bool RepeatButton(Rect position, GUIContent content) { return RepeatButton(position, content, skin.FindStyle("button")); }
 
 		// True on the Repaint while the mouse is held inside; the mouse events on it are used.
-		internal static bool RepeatButton(Rect position, GUIContent content, GUIStyle style)
+		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style)
 		{
 			Draw("RepeatButton", position, content.text, content.image, style);
 			Clicked(position);

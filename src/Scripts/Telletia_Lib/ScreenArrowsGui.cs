@@ -82,7 +82,8 @@ public class ScreenArrowsGui : MonoBehaviour {
         GUI.enabled = upArrowState;       
 		if (GUI.RepeatButton(
             buttonRect,
-			contentUpArrow))
+			contentUpArrow,
+            GUI.skin.FindStyle(useStyleUpArrow)))
 		{
             anyButtonPressed = true;
 			axis.y = 1;
@@ -96,7 +97,8 @@ public class ScreenArrowsGui : MonoBehaviour {
         GUI.enabled = downArrowState;       
         if (GUI.RepeatButton(
             buttonRect,
-            contentDownArrow))
+            contentDownArrow,
+            GUI.skin.FindStyle(useStyleDownArrow)))
         {
             anyButtonPressed = true;
             axis.y = -1;
@@ -110,7 +112,8 @@ public class ScreenArrowsGui : MonoBehaviour {
         GUI.enabled = leftArrowState;       
         if (GUI.RepeatButton(
             buttonRect,
-            contentLeftArrow))
+            contentLeftArrow,
+            GUI.skin.FindStyle(useStyleLeftArrow)))
         {
             anyButtonPressed = true;
             axis.x = -1;
@@ -124,7 +127,8 @@ public class ScreenArrowsGui : MonoBehaviour {
         GUI.enabled = rightArrowState; 
         if (GUI.RepeatButton(
             buttonRect,
-            contentRightArrow))
+            contentRightArrow,
+            GUI.skin.FindStyle(useStyleRightArrow)))
         {
             anyButtonPressed = true;
             axis.x = 1;
