@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using StbImageWriteSharp;
@@ -263,9 +264,16 @@ public class DeviceTests : IDisposable
 		Assert.True(Shows("No location"));
 		ClickAndRun("Ok");
 		UnityEngine.Object.Destroy(gps.gameObject);
-		GpsDist(target);
+		GpsManagerDist dist = GpsDist(target);
 		Player.Frame(1f);
 		Assert.True(Shows("No location"));
+		// positioning asked for then starts no new tries (they would pile up and soon wait past
+		// the warning time): Ok closes the window for good
+		dist.EnableGPSPositionning();
+		ClickAndRun("Ok");
+		for (int i = 0; i < 12; i++)
+			Player.Frame(1f);
+		Assert.False(MyGuiWindowManager.instance.isAnyWindowVisible());
 	}
 
 	// A ground box whose top is at y = -3, and a GpsManagerDist started on it.
@@ -313,6 +321,19 @@ public class DeviceTests : IDisposable
 		Send(gps, "SetGPSHeight", -2.5f);
 		Player.Frame(0.1f);
 		Near(new Vector3(0, 2.5f, 108.619f), target.position, 0.005f);
+		// a height in a comma-decimal locale; disabled, enabled without auto start, positioning
+		// on: the GPS starts again
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		Send(gps, "SetReferenceHeight", "1.5");
+		CultureInfo.CurrentCulture = culture;
+		gps.enabled = false;
+		gps.m_b_AutoStart = false;
+		gps.enabled = true;
+		gps.EnableGPSPositionning();
+		for (int i = 0; i < 3; i++)
+			Player.Frame(1f);
+		Near(new Vector3(217.239f, 1.5f, 108.619f), target.position, 0.005f);
 	}
 
 	// Demo mode takes the reference from the user's first fix; a fix 1/1024° north of it is then
@@ -476,6 +497,22 @@ public class DeviceTests : IDisposable
 		Assert.False(cam.activeSelf);
 		Assert.Empty(go.transform.Cast<Transform>());
 		Assert.All(walls.sharedMaterials, m => Assert.Null(m.mainTexture));
+
+		// shown and hidden on a target without renderer, then on the point with its textures at
+		// the root of Resources (an empty path): they load
+		poi.target = new GameObject("bare").transform;
+		poi.ShowPoi();
+		Player.Frame(0.1f);
+		Player.Frame(0.1f);
+		poi.HidePoi();
+		Player.Frame(0.1f);
+		poi.target = point.transform;
+		poi.resourcePath = "";
+		Resources.root = Path.Combine(dir, "poi");
+		poi.ShowPoi();
+		Player.Frame(0.1f);
+		Player.Frame(0.1f);
+		Assert.Equal(new[] { "wall", "floor" }, Array.ConvertAll(walls.sharedMaterials, m => m.mainTexture.name));
 	}
 
 	// The arrows stay within their limits: radius 1, height 0.75 (the collision mesh offset when

@@ -158,7 +158,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 	
 	void OnGUI()
 	{	
-        if ( showDebugInfo)
+        if ( showDebugInfo && wcamTex != null)
         {
             GUILayout.BeginArea(new Rect(0, 0, 500, 600));
             GUILayout.BeginVertical();
@@ -468,7 +468,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 	
 	IEnumerator DoAction()
 	{
-        if (target == null && devices.Length == 0)
+        if (target == null || devices.Length == 0)
         {
             yield break;
         }
@@ -501,6 +501,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 		Texture2D newTexture = new Texture2D( wcamTex.width, wcamTex.height,TextureFormat.RGB24 ,false );
 		
 		newTexture.SetPixels32( colors );
+		newTexture.Apply();
 		
 		return newTexture;
 	}

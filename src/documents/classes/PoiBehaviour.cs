@@ -192,6 +192,7 @@ public class PoiBehaviour : MonoBehaviour {
 		foreach(GameObject current in instanciatedObjects) {
 			Destroy(current);
 		}
+		instanciatedObjects.Clear();
 
 		foreach(BasicMenuButton btn in controlButtons) {
 			btn.enabled = false;
@@ -227,6 +228,7 @@ public class PoiBehaviour : MonoBehaviour {
 			isOK = false;
 			isLoading = false;
 			if(loadingUi != null) loadingUi.enabled = false;
+			yield break;
 		}
 
 		if(targetRenderer.materials.Length == 0) {
@@ -236,7 +238,7 @@ public class PoiBehaviour : MonoBehaviour {
 			if(loadingUi != null) loadingUi.enabled = false;
 		}
 
-		if(resourcePath[resourcePath.Length -1] != "/"[0]) {
+		if(resourcePath.Length > 0 && resourcePath[resourcePath.Length -1] != "/"[0]) {
 			resourcePath += "/";
 		}
 
@@ -269,13 +271,12 @@ public class PoiBehaviour : MonoBehaviour {
 			Debug.Log(name + ": No Renderer found");
 			isOK = false;
 		}
-
-		if(targetRenderer.materials.Length == 0) {
+		else if(targetRenderer.materials.Length == 0) {
 			Debug.Log(name + ": No Materials found");
 			isOK = false;
 		}
 
-		foreach(Material current in targetRenderer.materials) {
+		if(targetRenderer != null) foreach(Material current in targetRenderer.materials) {
 			current.mainTexture = null;
 		}
 
@@ -299,13 +300,12 @@ public class PoiBehaviour : MonoBehaviour {
 			Debug.Log(name + ": No Renderer found");
 			isOK = false;
 		}
-
-		if(targetRenderer.materials.Length == 0) {
+		else if(targetRenderer.materials.Length == 0) {
 			Debug.Log(name + ": No Materials found");
 			isOK = false;
 		}
 
-		foreach(Material current in targetRenderer.materials) {
+		if(targetRenderer != null) foreach(Material current in targetRenderer.materials) {
 			current.mainTexture = null;
 		}
 

@@ -96,7 +96,7 @@ public class GpsManager : TelletiaManagerTemplate<GpsManager>
         }
 		
         // Service didn't initialize in time
-        if (maxWait < 1) {
+        if (maxWait < 1 && Input.location.status == LocationServiceStatus.Initializing) {
             print("Timed out");
 			
 			MyGuiWindowManager.instance.removeWindow(100);

@@ -236,6 +236,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 */
 	public void StartGPS()
 	{
+		m_b_GPSStarted = true;
 		StartCoroutine(StartGPSCoroutine(OnGPSStarted));
 	}
 	
@@ -290,6 +291,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 	
 	public void StopGps()
 	{
+		m_b_GPSStarted = false;
 		m_b_GPSShouldBeUsed = false;
 		m_b_AllowGPSUpdate = false;
 		Input.location.Stop();
@@ -431,7 +433,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 	
 	public void SetReferenceHeight(string p_f_HumanHeight)
 	{
-		m_f_DefaultGPSAltitude = float.Parse(p_f_HumanHeight);
+		m_f_DefaultGPSAltitude = float.Parse(p_f_HumanHeight, NumberStyles.Any, CultureInfo.InvariantCulture);
 		if(Debug.isDebugBuild)
 			Debug.Log("Reference camera height si set to " + m_f_DefaultGPSAltitude);
 	}
