@@ -9,26 +9,26 @@ public class TelletiaGuiColorFx {
 	public Color endColor = new Color(1f,1f,1f,0f);
 	public float fadeTime = 1.0f;
 	
-	private Color _Color1;
-	private Color _Color2;
+	private Color fromColor;
+	private Color toColor;
 
 	public void FadeToStart()
 	{
-		_Color1 = endColor;
-		_Color2 = startColor;
+		fromColor = endColor;
+		toColor = startColor;
 		currentTime = 0.0f;
 	}
 	
 	public void FadeToEnd()
 	{
-		_Color2 = endColor;
-		_Color1 = startColor;
+		toColor = endColor;
+		fromColor = startColor;
 		currentTime = 0.0f;
 	}
 	
 	public bool processFade()
 	{
-		Color currentColor = Color.Lerp(_Color1, _Color2, currentTime / fadeTime);
+		Color currentColor = Color.Lerp(fromColor, toColor, currentTime / fadeTime);
 		GUI.color = currentColor;
 
 		currentTime += Time.deltaTime;
@@ -40,14 +40,14 @@ public class TelletiaGuiColorFx {
 	public bool processBlink()
 	{
 		float t = Mathf.SmoothStep(0f, 1f, currentTime / fadeTime);
-		Color currentColor = Color.Lerp(_Color1, _Color2, t);
+		Color currentColor = Color.Lerp(fromColor, toColor, t);
 		
 		GUI.color = currentColor;
 		currentTime += Time.deltaTime;
 		
 		if (currentTime > fadeTime) 
 		{
-			if(_Color1.Equals(startColor))
+			if(fromColor.Equals(startColor))
 			{
 				FadeToStart();
 			}

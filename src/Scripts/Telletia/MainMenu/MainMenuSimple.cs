@@ -120,9 +120,8 @@ public class MainMenuItem
 		
 		GUI.matrix = previousMatrix * Matrix4x4.TRS (currentOffset, Quaternion.identity, new Vector3(1,1,1));
 		GUI.color = new Color (1.0f, 1.0f, 1.0f, currentAlpha);
-		bool newState = isActive;
 		GUIContent _content = new GUIContent(itemContent.text, itemContent.image);
-		newState = GUILayout.Toggle(isActive, _content, itemStyle, new GUILayoutOption[] {GUILayout.Width(size.x), GUILayout.Height(size.y)});
+		bool newState = GUILayout.Toggle(isActive, _content, itemStyle, GUILayout.Width(size.x), GUILayout.Height(size.y));
 
 		if (newState != isActive && currentAlpha >= 1)
 		{
@@ -521,18 +520,16 @@ public class MainMenuSimple : MonoBehaviour
 
 	public Vector2 GetHorizontalMax()
 	{
-		float blubb = menuRect.width;
+		float menuWidth = menuRect.width;
 		int length = horizontalItems.Length;
-		Vector2 _temp = horizontalItems[length-1].GetCurrentOffset() + new Vector2(itemSize.x + spacing, 0 ) * length + new Vector2(blubb + spacing, 0);
-		return _temp;
+		return horizontalItems[length-1].GetCurrentOffset() + new Vector2(itemSize.x + spacing, 0 ) * length + new Vector2(menuWidth + spacing, 0);
 	}
 
 	public Vector2 GetVerticalMax()
 	{
-		float blubb = menuRect.height;
+		float menuHeight = menuRect.height;
 		int length = verticalItems.Length;
-		Vector2 _temp = verticalItems[length-1].GetCurrentOffset() + new Vector2(0,itemSize.y + spacing ) * length + new Vector2(0, blubb + spacing);
-		return _temp;
+		return verticalItems[length-1].GetCurrentOffset() + new Vector2(0,itemSize.y + spacing ) * length + new Vector2(0, menuHeight + spacing);
 	}
 
 	public void OpenMenu(bool fade)
