@@ -36,7 +36,7 @@ public class TelletiaUiManager : MonoBehaviour
 	void setUiMatrix(Vector2 customSize, bool aspectRatio, TextAnchor anchor)
 	{
 		
-		Vector2 _SU = new Vector2(Screen.width / customSize.x, Screen.height/customSize.y);
+		Vector2 scale = new Vector2(Screen.width / customSize.x, Screen.height/customSize.y);
 		
 		if (aspectRatio) {
 			// On conserve le ratio (on prend donc le plus petit des deux ratio,
@@ -45,12 +45,12 @@ public class TelletiaUiManager : MonoBehaviour
 			// ils seront peut-être moins grand que ce qui est souhaité...
 			// mais ils rentreront !
 			
-			float _SUMax = Mathf.Min(_SU.x, _SU.y);
+			float minScale = Mathf.Min(scale.x, scale.y);
 			
-			_SU = new Vector2(_SUMax,_SUMax);
+			scale = new Vector2(minScale,minScale);
 		}
 		
-		GUIUtility.ScaleAroundPivot( _SU, getPivotPoint(anchor));
+		GUIUtility.ScaleAroundPivot( scale, getPivotPoint(anchor));
 	}
 	
 	Vector2 getPivotPoint(TextAnchor anchor)
@@ -64,7 +64,7 @@ public class TelletiaUiManager : MonoBehaviour
 	public Vector2 ScaledScreenSize
 	{
 		get {
-			Vector2 _SU = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
+			Vector2 scale = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
 			
 			if (keepAspectRatio) {
 				// On conserve le ratio (on prend donc le plus petit des deux ratio,
@@ -73,17 +73,17 @@ public class TelletiaUiManager : MonoBehaviour
 				// ils seront peut-être moins grand que ce qui est souhaité...
 				// mais ils rentreront !
 				
-				float _SUMax = Mathf.Min(_SU.x, _SU.y);
+				float minScale = Mathf.Min(scale.x, scale.y);
 				
-				_SU = new Vector2(_SUMax,_SUMax);
+				scale = new Vector2(minScale,minScale);
 			}
-			return new Vector2(Screen.width/_SU.x, Screen.height/_SU.y);
+			return new Vector2(Screen.width/scale.x, Screen.height/scale.y);
 		}
 	}
 	
 	public Vector2 mapToNativeCoord(Vector2 _point)
 	{
-		Vector2 _SU = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
+		Vector2 scale = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
 		
 		if (keepAspectRatio) {
 			// On conserve le ratio (on prend donc le plus petit des deux ratio,
@@ -92,16 +92,14 @@ public class TelletiaUiManager : MonoBehaviour
 			// ils seront peut-être moins grand que ce qui est souhaité...
 			// mais ils rentreront !
 			
-			float _SUMax = Mathf.Min(_SU.x, _SU.y);
+			float minScale = Mathf.Min(scale.x, scale.y);
 			
-			_SU = new Vector2(_SUMax,_SUMax);
+			scale = new Vector2(minScale,minScale);
 		}
-		
-		Vector2 _Anchor = TelletiaUiRect.getAnchor(uiAnchor, MyScreenCustomSize);
 		
 		Vector2 _AnchorPosition = getPivotPoint(uiAnchor);
 		
-		Matrix4x4 translateMatrix = Matrix4x4.TRS(_AnchorPosition, Quaternion.identity, _SU)
+		Matrix4x4 translateMatrix = Matrix4x4.TRS(_AnchorPosition, Quaternion.identity, scale)
 			* Matrix4x4.TRS(-_AnchorPosition,Quaternion.identity, Vector3.one );
 		
 		return  translateMatrix.MultiplyPoint3x4(_point);
@@ -129,7 +127,7 @@ public class TelletiaUiManager : MonoBehaviour
 	
 	public Vector2 mapToNativeSize(Vector2 _point)
 	{
-		Vector2 _SU = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
+		Vector2 scale = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
 		
 		if (keepAspectRatio) {
 			// On conserve le ratio (on prend donc le plus petit des deux ratio,
@@ -138,26 +136,26 @@ public class TelletiaUiManager : MonoBehaviour
 			// ils seront peut-être moins grand que ce qui est souhaité...
 			// mais ils rentreront !
 			
-			float _SUMax = Mathf.Min(_SU.x, _SU.y);
+			float minScale = Mathf.Min(scale.x, scale.y);
 			
-			_SU = new Vector2(_SUMax,_SUMax);
+			scale = new Vector2(minScale,minScale);
 		}
 		
-		return Vector2.Scale( _point,  _SU);
+		return Vector2.Scale( _point,  scale);
 		
 	}
 	
 	public Vector2 ScaleFactor
 	{
 		get {
-			Vector2 _SU = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
+			Vector2 scale = new Vector2(Screen.width / MyScreenCustomSize.x, Screen.height/MyScreenCustomSize.y);
 			
 			if (keepAspectRatio) {
-				float _SUMax = Mathf.Min(_SU.x, _SU.y);
+				float minScale = Mathf.Min(scale.x, scale.y);
 				
-				_SU = new Vector2(_SUMax,_SUMax);
+				scale = new Vector2(minScale,minScale);
 			}
-			return _SU;
+			return scale;
 		}
 	}
 	

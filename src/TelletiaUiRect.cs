@@ -21,8 +21,7 @@ public class TelletiaUiRect {
 	
 	public Rect getRect()
 	{
-		Vector2 _DestPoint = new Vector2(0f, 0f);
-		_DestPoint = getAnchor(uiAnchor, new Vector2(Screen.width,Screen.height));
+		Vector2 _DestPoint = getAnchor(uiAnchor, new Vector2(Screen.width,Screen.height));
 		_DestPoint += anchorOffset;
 		
 		
@@ -31,8 +30,7 @@ public class TelletiaUiRect {
 	
 	public Rect getRectAutoOffset()
 	{
-		Vector2 _DestPoint = new Vector2(0f, 0f);
-		_DestPoint = getAnchor(uiAnchor, new Vector2(Screen.width,Screen.height));
+		Vector2 _DestPoint = getAnchor(uiAnchor, new Vector2(Screen.width,Screen.height));
 		
 		_DestPoint -= getAnchor(uiAnchor, size);
 		
