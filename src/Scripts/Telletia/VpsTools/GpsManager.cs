@@ -78,7 +78,7 @@ public class GpsManager : TelletiaManagerTemplate<GpsManager>
 	
 	public void StartGPS()
 	{
-		this.StartCoroutine(StartGPScoroutine());
+		StartCoroutine(StartGPScoroutine());
 		warningRepeatDeltaTimeDistance = warningRepeatTime;
 		warningRepeatDeltaTimeAccuracy = warningRepeatTime;
 	}
@@ -251,8 +251,7 @@ public class GpsManager : TelletiaManagerTemplate<GpsManager>
 								 " : Longitude " + loc.longitude +
 								"\nAltitude " + loc.altitude+
 								"\nHAccuracy " + loc.horizontalAccuracy+
-								"\nVAccuracy " + loc.verticalAccuracy+ "",
-								new GUILayoutOption[0]);
+								"\nVAccuracy " + loc.verticalAccuracy);
 						
 						
 
@@ -261,17 +260,17 @@ public class GpsManager : TelletiaManagerTemplate<GpsManager>
 						
 						if (gpsTarget != null)
 						{
-						GUILayout.Label("Target Global Position: " + gpsTarget.position, new GUILayoutOption[0]);
+						GUILayout.Label("Target Global Position: " + gpsTarget.position);
 						
-						GUILayout.Label("Target Local Position: " + gpsTarget.localPosition, new GUILayoutOption[0]);
+						GUILayout.Label("Target Local Position: " + gpsTarget.localPosition);
 						
-						GUILayout.Label("Version: 0.8.3", new GUILayoutOption[0]);
+						GUILayout.Label("Version: 0.8.3");
 						}
 						
 					}
 					else
 					{
-						GUILayout.Label("GPS state   not OK : "  , new GUILayoutOption[0]);
+						GUILayout.Label("GPS state   not OK : ");
 						
 						
 						
@@ -280,11 +279,11 @@ public class GpsManager : TelletiaManagerTemplate<GpsManager>
 						{
 						
 						
-						GUILayout.Label("Target Global Position : " + gpsTarget.position, new GUILayoutOption[0]);
+						GUILayout.Label("Target Global Position : " + gpsTarget.position);
 						
-						GUILayout.Label("Target Local Position : " + gpsTarget.localPosition, new GUILayoutOption[0]);
+						GUILayout.Label("Target Local Position : " + gpsTarget.localPosition);
 						
-						GUILayout.Label("Version: 0.8.3", new GUILayoutOption[0]);
+						GUILayout.Label("Version: 0.8.3");
 						}
 						
 						
