@@ -347,7 +347,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 	{
 		double bearing = 0;
 		
-		if ((double)(Math.Cos(p_d_Lat1)) < 0.00001) // Special case of pole point
+		if (Math.Cos(p_d_Lat1) < 0.00001) // Special case of pole point
         {
             if (p_d_Lat1 > 0)
                bearing = Math.PI;
@@ -504,9 +504,9 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 		parsedPosition = Vector3.zero;
 		
 		int l_i_expectedDimensions = 2;
-        string[] coordAsystr = (string[]) positionAsString.Split(' ');
+        string[] coordAsString = positionAsString.Split(' ');
 		
-        int l_i_numberOfParsedParameters = coordAsystr.Length;
+        int l_i_numberOfParsedParameters = coordAsString.Length;
 		
 		if(l_i_numberOfParsedParameters != l_i_expectedDimensions)
 			return false;
@@ -516,7 +516,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 		{
 			try
 			{
-				coordAsfloat[i] = float.Parse(coordAsystr[i], NumberStyles.Any, CultureInfo.InvariantCulture);
+				coordAsfloat[i] = float.Parse(coordAsString[i], NumberStyles.Any, CultureInfo.InvariantCulture);
 			}
 			catch (Exception)
 			{
@@ -534,9 +534,9 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 	{
 		parsedVector = new Vector4();
 		
-		string[] coordAsystr = (string[]) vectorAsString.Split(' ');
+		string[] coordAsString = vectorAsString.Split(' ');
 		
-		int l_i_numberOfParsedParameters = coordAsystr.Length;
+		int l_i_numberOfParsedParameters = coordAsString.Length;
 		
 		if(l_i_numberOfParsedParameters != expectedDimensions || expectedDimensions > 4)
 			return false;
@@ -546,7 +546,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 		{
 			try
 			{
-				coordAsfloat[i] = float.Parse(coordAsystr[i], NumberStyles.Any, CultureInfo.InvariantCulture);
+				coordAsfloat[i] = float.Parse(coordAsString[i], NumberStyles.Any, CultureInfo.InvariantCulture);
 			}
 			catch (Exception)
 			{
