@@ -397,15 +397,15 @@ public class TelletiaVideoBackground : MonoBehaviour {
 		}
 		else // perspective
 		{
-			float currentOffsetDistance2 = 0;
+			float currentOffsetDistance = 0;
 			
 			if( useFarClipPlane )
 			{
-				currentOffsetDistance2 = m_Camera.farClipPlane * 0.99f;
+				currentOffsetDistance = m_Camera.farClipPlane * 0.99f;
 			}
 			else
 			{
-				currentOffsetDistance2 = m_Camera.nearClipPlane * 1.01f;
+				currentOffsetDistance = m_Camera.nearClipPlane * 1.01f;
 			}
 			
 			// calculate corners of the camera viewport
@@ -413,7 +413,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 			// raycast the two corners of the viewport to find the points in worldspace
 			// calculate the distance from these two points in camera space
 			
-			Plane cameraCenterPlane = new Plane( m_Camera.transform.forward, m_Camera.transform.position + m_Camera.transform.forward * currentOffsetDistance2 );
+			Plane cameraCenterPlane = new Plane( m_Camera.transform.forward, m_Camera.transform.position + m_Camera.transform.forward * currentOffsetDistance );
 			Ray cameraTL = m_Camera.ScreenPointToRay( new Vector3( 0,0,0) );
 			Ray cameraBR = m_Camera.ScreenPointToRay( new Vector3( m_Camera.pixelWidth,m_Camera.pixelHeight,0) );
 			
@@ -427,7 +427,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 		
 			Vector3 distBR = m_Camera.transform.InverseTransformPoint( cameraBR.GetPoint( hitDistance ) );
 			
-			gameObject.transform.localPosition = new Vector3( 0, 0, currentOffsetDistance2 );
+			gameObject.transform.localPosition = new Vector3( 0, 0, currentOffsetDistance );
 			
 			if( ShouldFitWidth() )
 			{
@@ -494,9 +494,7 @@ public class TelletiaVideoBackground : MonoBehaviour {
 		if( wcamTex.isPlaying == false )
 			return null;
 		
-		Color32[] colors = new Color32[ wcamTex.width * wcamTex.height ];
-		
-		colors = wcamTex.GetPixels32();
+		Color32[] colors = wcamTex.GetPixels32();
 		
 		Texture2D newTexture = new Texture2D( wcamTex.width, wcamTex.height,TextureFormat.RGB24 ,false );
 		
