@@ -139,8 +139,8 @@ public class PoiBehaviour : MonoBehaviour {
 					GameObject resourceGameObject = (GameObject)GameObject.Instantiate(pastilleItem.pastilleModel == null ? defaultPastille : pastilleItem.pastilleModel);
 					instanciatedObjects.Add(resourceGameObject);
 
-					ClickListener resourceClicListner = resourceGameObject.GetComponent<ClickListener>();
-					resourceClicListner.items = System.Array.ConvertAll<SendMessageObject, ClickListenerItem>( pastilleItem.messages , input => {
+					ClickListener clickListener = resourceGameObject.GetComponent<ClickListener>();
+					clickListener.items = System.Array.ConvertAll<SendMessageObject, ClickListenerItem>( pastilleItem.messages , input => {
 						return new ClickListenerItem()
 						{
 							target = input.target,
@@ -238,7 +238,7 @@ public class PoiBehaviour : MonoBehaviour {
 			if(loadingUi != null) loadingUi.enabled = false;
 		}
 
-		if(resourcePath.Length > 0 && resourcePath[resourcePath.Length -1] != "/"[0]) {
+		if(resourcePath.Length > 0 && resourcePath[resourcePath.Length -1] != '/') {
 			resourcePath += "/";
 		}
 
