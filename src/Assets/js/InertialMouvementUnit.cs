@@ -110,9 +110,7 @@ public class InertialMouvementUnit : MonoBehaviour {
                 Vector3 compassNorthAxisProjectedOnGravity = (compassNorthAxis - Vector3.Dot(gravity, compassNorthAxis) * gravity);
                 currentHeading = Quaternion.Euler (180, 180, 0) *  Quaternion.Inverse(Quaternion.LookRotation(compassNorthAxisProjectedOnGravity, -gravity))  * Quaternion.Euler (0, 0, 180);
                 
-                Quaternion zeroQuaternion = Quaternion.identity;
-
-                Quaternion headCorrectionTarget = zeroQuaternion;
+                Quaternion headCorrectionTarget = Quaternion.identity;
                 switch(gCorrection){
                     case gyroCorrectionType.NONE : 
                         headCorrectionTarget = Quaternion.identity; 

@@ -188,12 +188,10 @@ public class BasicMenuButton : MonoBehaviour {
         }
     }
     public buttonItem GetButtonItem(string buttonName) {
-        buttonItem item = null;
         foreach (buttonItem currentItem in items) {
             if (currentItem.name == buttonName) {
-                item = currentItem;
                 Debug.Log("Find button " + buttonName + " in " + name);
-                return item;
+                return currentItem;
             }
         }
         Debug.Log("Button " + buttonName + " not found ");
@@ -202,13 +200,11 @@ public class BasicMenuButton : MonoBehaviour {
 
     public static buttonItem FindButtonItem(string buttonName) {
         BasicMenuButton[] menuButtons = FindObjectsOfType(typeof(BasicMenuButton)) as BasicMenuButton[];
-        buttonItem item = null;
         foreach (BasicMenuButton menuButton in menuButtons) {
             foreach (buttonItem currentItem in menuButton.items) {
                 if (currentItem.name == buttonName) {
-                    item = currentItem;
                     Debug.Log("Find button " + buttonName + " in " + menuButton.name);
-                    return item;
+                    return currentItem;
                 }
             }
         }
