@@ -754,7 +754,7 @@ public class ImagesGalleryTouch : MonoBehaviour
     {
         if (!useStreamedFile)
         {
-            return ((Texture2D)imagesList[n]);
+            return imagesList[n];
         }
         else
         {

@@ -32,7 +32,7 @@ public class SnapGuiTexture : MonoBehaviour {
 		float scaleX = Screen.width / nativeResolution.x;
 		float scaleY = Screen.height / nativeResolution.y;
 
-		var inset = base.guiTexture.pixelInset;
+		var inset = guiTexture.pixelInset;
 		var newOffset = offset;
 
 		if (!fixedSize) 

@@ -93,7 +93,7 @@ public class LoadScene : MonoBehaviour {
 		int BarX = (int)(progressbarRect.width*(1-alpha));
 
 		GUI.Label( progressbarRect, string.Empty, progressbarBackgroundStyled);
-		progressbarForgroundStyled.overflow.right = Mathf.Clamp( BarX, (int)(progressbarForgroundStyled.border.left+progressbarForgroundStyled.border.right) - (int)(progressbarRect.width), 0);
+		progressbarForgroundStyled.overflow.right = Mathf.Clamp( BarX, progressbarForgroundStyled.border.left+progressbarForgroundStyled.border.right - (int)(progressbarRect.width), 0);
 		GUI.Label( progressbarRect, string.Empty, progressbarForgroundStyled);
 	}
 

@@ -39,7 +39,7 @@ public class TelletiaUploadData : MonoBehaviour {
         yield return wwwJpeg;
         if (!string.IsNullOrEmpty(wwwJpeg.error))
         {
-            Debug.Log("Error " + wwwJpeg.error.ToString());
+            Debug.Log("Error " + wwwJpeg.error);
             yield break;
         }
 
@@ -62,7 +62,7 @@ public class TelletiaUploadData : MonoBehaviour {
         if (!string.IsNullOrEmpty(upload.error))
         {
             MyGuiWindowManager.instance.removeAllWindow();
-            MyGuiWindowManager.instance.createMessageWindow(300, windowSize, "ERREUR", "UNE ERREUR S'EST PRODUITE\n" + upload.error.ToString(), MyGuiWindowManager.WindowType.okBtn);
+            MyGuiWindowManager.instance.createMessageWindow(300, windowSize, "ERREUR", "UNE ERREUR S'EST PRODUITE\n" + upload.error, MyGuiWindowManager.WindowType.okBtn);
             Debug.Log(upload.error);
         }
         else
