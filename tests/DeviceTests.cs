@@ -7,7 +7,7 @@ using StbImageWriteSharp;
 using UnityEngine;
 using Xunit;
 
-// The device and GPS jobs (J39-J43): webcam background, GPS managers, GPS calibration, points of interest.
+// The device and GPS jobs: webcam background, GPS managers, GPS calibration, points of interest.
 public class DeviceTests : IDisposable
 {
 	readonly string dir = Path.Combine(Path.GetTempPath(), "telletia-" + Guid.NewGuid().ToString("N"));
@@ -103,7 +103,7 @@ public class DeviceTests : IDisposable
 		return frame;
 	}
 
-	// J39: a front-facing webcam's 8x6 frame fills a perspective camera in landscape, then an
+	// A front-facing webcam's 8x6 frame fills a perspective camera in landscape, then an
 	// orthographic one in portrait; grabCam copies the frame.
 	[Fact]
 	public void VideoBackgroundFillsTheCamera()
@@ -193,7 +193,7 @@ public class DeviceTests : IDisposable
 		return gps;
 	}
 
-	// J40: the Eiffel tower's fix (X 596916.0, Y 2428885.8) less the reference, plus sceneMainCoord;
+	// The Eiffel tower's fix (X 596916.0, Y 2428885.8) less the reference, plus sceneMainCoord;
 	// 3.85 km from the scene's origin, past warningDistance (2 km), so the distance warning shows.
 	[Fact]
 	public void GpsManagerPlacesTheTargetInLambert()
@@ -296,7 +296,7 @@ public class DeviceTests : IDisposable
 		return gps;
 	}
 
-	// J41: at the equator 1/1024° is 6372797.56 x π / 180 / 1024 = 108.619 m either way, so the fix
+	// At the equator 1/1024° is 6372797.56 x π / 180 / 1024 = 108.619 m either way, so the fix
 	// (1/1024° N, 1 + 1/512° E) from the reference (0, 1) is 217.239 m east, 108.619 m north;
 	// then the messages a web page sends: a fix by coordinates, the eye height.
 	[Fact]
@@ -388,7 +388,7 @@ public class DeviceTests : IDisposable
 		return custom;
 	}
 
-	// J42: the up arrow held 2 s at 1 m/s moves the start point 2 m along the 360 camera (east),
+	// The up arrow held 2 s at 1 m/s moves the start point 2 m along the 360 camera (east),
 	// then 1 s at 0.5 m/s raises it 0.5 m, the right one held 1 s at 10°/s turns the model 10°;
 	// Done saves them; back in GPS mode after leaving it, the Yes of the restore window brings them back.
 	[Fact]
@@ -430,7 +430,7 @@ public class DeviceTests : IDisposable
 			new ImageWriter().WritePng(new byte[8], 2, 1, ColorComponents.RedGreenBlueAlpha, f);
 	}
 
-	// J43: the point at (10, 0, 0); the main camera gives way to the 360 camera there; one active
+	// The point at (10, 0, 0); the main camera gives way to the 360 camera there; one active
 	// pastille, turned 90° right and 5 away, lands at (15, 0, 0) with its texture and click
 	// message; the target's materials get their textures from Resources; the hide button undoes it.
 	[Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The GUI jobs (J1-J17), driven through the engine stand-in's Player.
+// The GUI jobs, driven through the engine stand-in's Player.
 public class GuiTests : IDisposable
 {
 	// Records the messages its object receives.
@@ -93,7 +93,7 @@ public class GuiTests : IDisposable
 		Assert.Equal(h, r.height, 0.01f);
 	}
 
-	// J1: a texture in a 200x100 area of a 1024x768 UI on an 800x400 screen, aspect kept or not.
+	// A texture in a 200x100 area of a 1024x768 UI on an 800x400 screen, aspect kept or not.
 	[Fact]
 	public void ScaledUiDrawsThroughTheMatrix()
 	{
@@ -153,7 +153,7 @@ public class GuiTests : IDisposable
 		Assert.Equal(new Vector2(1024, 768), ui.MyScreenCustomSize);
 	}
 
-	// J7: a Yes/No window raises the event with its id and button and stays; an Ok window goes on Ok.
+	// A Yes/No window raises the event with its id and button and stays; an Ok window goes on Ok.
 	[Fact]
 	public void WindowButtonsRaiseTheEvent()
 	{
@@ -177,7 +177,7 @@ public class GuiTests : IDisposable
 		Assert.False(windows.isAnyWindowVisible());
 	}
 
-	// J2: the image fitted in its area over the background; a click sends its message; a fade out disables it.
+	// The image fitted in its area over the background; a click sends its message; a fade out disables it.
 	[Fact]
 	public void GuiTextureClickAndFadeOut()
 	{
@@ -203,7 +203,7 @@ public class GuiTests : IDisposable
 		Assert.False(t.enabled);
 	}
 
-	// J3: a text taller than its area scrolls under a one-finger drag; a click sends its message.
+	// A text taller than its area scrolls under a one-finger drag; a click sends its message.
 	[Fact]
 	public void GuiTextScrollsAndClicks()
 	{
@@ -254,7 +254,7 @@ public class GuiTests : IDisposable
 		AssertRect(0, 0, 400, 96, Find(d => d.Text == text.stringText).Rect);
 	}
 
-	// J4: the map fits the screen, a click on an item sends its message; Hide/FadeIn/FadeOut switch its buttons.
+	// The map fits the screen, a click on an item sends its message; Hide/FadeIn/FadeOut switch its buttons.
 	[Fact]
 	public void GuiMapItemClickAndButtons()
 	{
@@ -288,7 +288,7 @@ public class GuiTests : IDisposable
 			onMessage = Say(name + " on"), offMessage = Say(name + " off"), group = group, toggle = toggle };
 	}
 
-	// J5: a row of buttons; a click sends onMessage or offMessage by the button's state.
+	// A row of buttons; a click sends onMessage or offMessage by the button's state.
 	[Fact]
 	public void MenuButtonClickSendsByState()
 	{
@@ -346,7 +346,7 @@ public class GuiTests : IDisposable
 		Assert.Equal(1f, Find(d => d.Text == "g1").Color.a);
 	}
 
-	// J6: the toggle opens the menu, an item fades and slides in; its click sends its message; the toggle closes it.
+	// The toggle opens the menu, an item fades and slides in; its click sends its message; the toggle closes it.
 	[Fact]
 	public void MainMenuOpensAndItemClicks()
 	{
@@ -406,7 +406,7 @@ public class GuiTests : IDisposable
 		Assert.Empty(Player.Drawn);
 	}
 
-	// J8: the loading screen with a normal bar at its percent, anchored at the upper left.
+	// The loading screen with a normal bar at its percent, anchored at the upper left.
 	[Fact]
 	public void LoadingScreenShowsPercentBar()
 	{
@@ -449,7 +449,7 @@ public class GuiTests : IDisposable
 		Assert.False(Player.ActivityIndicator);
 	}
 
-	// J9: LoadSceneByName shows the loading screen and its moving bar until the level has loaded.
+	// LoadSceneByName shows the loading screen and its moving bar until the level has loaded.
 	[Fact]
 	public void LoadSceneShowsBarUntilLoaded()
 	{
@@ -488,7 +488,7 @@ public class GuiTests : IDisposable
 		return g;
 	}
 
-	// J10: the button opens the gallery, a swipe shows the next image, the close button closes it.
+	// The button opens the gallery, a swipe shows the next image, the close button closes it.
 	[Fact]
 	public void GallerySwipesToNextImage()
 	{
@@ -561,7 +561,7 @@ public class GuiTests : IDisposable
 		Assert.Equal("Label", Find(d => d.Text == ">").Kind);
 	}
 
-	// J12: holding the up arrow sends its messages and grows Axis over referenceTime; an arrow turned off does nothing.
+	// Holding the up arrow sends its messages and grows Axis over referenceTime; an arrow turned off does nothing.
 	[Fact]
 	public void ArrowHeldGrowsAxis()
 	{
@@ -581,7 +581,7 @@ public class GuiTests : IDisposable
 		Assert.Equal(Vector2.zero, arrows.Axis);
 	}
 
-	// J13: with the player near, the mouse over the object shows the hand cursor at the mouse, off it the normal one.
+	// With the player near, the mouse over the object shows the hand cursor at the mouse, off it the normal one.
 	[Fact]
 	public void CursorTurnsToHandOverObject()
 	{
@@ -601,7 +601,7 @@ public class GuiTests : IDisposable
 		AssertRect(88, 490, 100, 100, Find(d => d.Texture == "normal").Rect);
 	}
 
-	// J14: SwitchState opens the rect, each Update moves it half way (speed 1, 0.5 s), snapping when close.
+	// SwitchState opens the rect, each Update moves it half way (speed 1, 0.5 s), snapping when close.
 	[Fact]
 	public void UiRectAnimOpensAndSnaps()
 	{
@@ -637,7 +637,7 @@ public class GuiTests : IDisposable
 		}).guiTexture;
 	}
 
-	// J15: the inset goes to its anchor, scaled from 1024x768 (here 2 x 1), aspect kept or not, plus its offset.
+	// The inset goes to its anchor, scaled from 1024x768 (here 2 x 1), aspect kept or not, plus its offset.
 	[Fact]
 	public void SnapGuiTextureAtAnchor()
 	{
@@ -648,7 +648,7 @@ public class GuiTests : IDisposable
 		AssertRect(1828, 708, 200, 50, free.pixelInset);
 	}
 
-	// J16: a touch on the GUITexture sends its message once until released.
+	// A touch on the GUITexture sends its message once until released.
 	[Fact]
 	public void GuiTextureTouchSendsOnce()
 	{
@@ -668,7 +668,7 @@ public class GuiTests : IDisposable
 		Assert.Equal(new[] { "Ping", "Ping" }, inbox.got);
 	}
 
-	// J17: the camera's pixel rect follows its UI rect, y from the bottom, when the screen size changes.
+	// The camera's pixel rect follows its UI rect, y from the bottom, when the screen size changes.
 	[Fact]
 	public void CameraViewportFollowsScreen()
 	{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The interaction and animation jobs (J18-J34), driven through the engine stand-in's Player.
+// The interaction and animation jobs, driven through the engine stand-in's Player.
 public class InteractionTests : IDisposable
 {
 	public InteractionTests()
@@ -67,7 +67,7 @@ public class InteractionTests : IDisposable
 		return l;
 	}
 
-	// J18: the tap at (600, 300) casts along (0.385, 0, 1) (fov 60, aspect 4:3): the box at x 3.85, z 10 is hit.
+	// The tap at (600, 300) casts along (0.385, 0, 1) (fov 60, aspect 4:3): the box at x 3.85, z 10 is hit.
 	[Fact]
 	public void TapSendsTheHitListenersMessages()
 	{
@@ -91,7 +91,6 @@ public class InteractionTests : IDisposable
 		Assert.Single(r.got);
 	}
 
-	// J19
 	[Fact]
 	public void EnableObjectSwitchesItsTargets()
 	{
@@ -107,7 +106,7 @@ public class InteractionTests : IDisposable
 		Assert.False(a.activeSelf || b.activeSelf);
 	}
 
-	// J20: started at 0.25 s, Next runs at 0.75 s.
+	// Started at 0.25 s, Next runs at 0.75 s.
 	[Fact]
 	public void GotoNextRunsItsCommandsAfterItsDelay()
 	{
@@ -133,7 +132,7 @@ public class InteractionTests : IDisposable
 		Assert.Equal(new[] { "A" }, r.got);
 	}
 
-	// J21: starts at 0.5 s, stops by itself 1 s later with its messages; later started again, stopped and cleared.
+	// Starts at 0.5 s, stops by itself 1 s later with its messages; later started again, stopped and cleared.
 	[Fact]
 	public void ParticlesStartLateStopByThemselvesAndOnDemand()
 	{
@@ -175,7 +174,7 @@ public class InteractionTests : IDisposable
 		return new AudioClip { name = name, length = length };
 	}
 
-	// J22: from 0.25 s, intro (1 s) then outro (2 s), then the message at 3.25 s.
+	// From 0.25 s, intro (1 s) then outro (2 s), then the message at 3.25 s.
 	[Fact]
 	public void PlayAudiosPlaysAllClipsThenSendsItsMessage()
 	{
@@ -229,7 +228,6 @@ public class InteractionTests : IDisposable
 		Assert.Equal(new[] { "A", "A", "A", "A" }, r.got);
 	}
 
-	// J23
 	[Fact]
 	public void PlayMobileVideosPlaysAllThenOneByIdAndACustomPath()
 	{
@@ -251,7 +249,7 @@ public class InteractionTests : IDisposable
 		Assert.Equal(new[] { "A", "A" }, r.got);
 	}
 
-	// J24: the link, made absolute, opens 0.5 s after the object is enabled.
+	// The link, made absolute, opens 0.5 s after the object is enabled.
 	[Fact]
 	public void WebLinkOpensAfterItsDelay()
 	{
@@ -270,7 +268,7 @@ public class InteractionTests : IDisposable
 		Assert.Equal(new[] { "A", "B" }, r.got);
 	}
 
-	// J25: Escape asks first; No closes the window, Yes quits 0.05 s later.
+	// Escape asks first; No closes the window, Yes quits 0.05 s later.
 	[Fact]
 	public void ExitAsksBeforeQuitting()
 	{
@@ -308,7 +306,7 @@ public class InteractionTests : IDisposable
 		Assert.True(Player.QuitRequested);
 	}
 
-	// J26: never sleep, then off; a 30 s timeout kept while enabled and the old one restored on disable.
+	// Never sleep, then off; a 30 s timeout kept while enabled and the old one restored on disable.
 	[Fact]
 	public void SleepTimeIsSetThenRestored()
 	{
@@ -337,7 +335,7 @@ public class InteractionTests : IDisposable
 		return imu;
 	}
 
-	// J27: attitude = Euler(90,0,180) * gyro * Euler(0,0,180); the heading of a horizontal north vector
+	// Attitude = Euler(90,0,180) * gyro * Euler(0,0,180); the heading of a horizontal north vector
 	// at yaw a (gravity down) is Euler(0,a,0). The first reading snaps the correction (over 45 degrees),
 	// so the camera takes the heading; then the phone's roll of 30 degrees turns it about its view.
 	[Fact]
@@ -401,7 +399,6 @@ public class InteractionTests : IDisposable
 		AssertRot(Quaternion.Inverse(Quaternion.Euler(90, 120, 0)), imu.transform.rotation);
 	}
 
-	// J28
 	[Fact]
 	public void GyroTouchSwitchFollowsTheNavigationMode()
 	{
@@ -456,7 +453,7 @@ public class InteractionTests : IDisposable
 		return anim;
 	}
 
-	// J29: a looping 2 s clip, window (0.5, 1): in at 0.75 s, out at 1 s, in again at 2.75 s.
+	// A looping 2 s clip, window (0.5, 1): in at 0.75 s, out at 1 s, in again at 2.75 s.
 	[Fact]
 	public void AnimMessageSenderSendsOnEnteringAndLeavingItsWindow()
 	{
@@ -481,7 +478,7 @@ public class InteractionTests : IDisposable
 		Assert.Equal(new[] { "A", "B", "A", "B" }, r.got);
 	}
 
-	// J30: a camera at (10, 3, 0), rolled and pitched: the billboard at the origin turns upright to it;
+	// A camera at (10, 3, 0), rolled and pitched: the billboard at the origin turns upright to it;
 	// the parallel one looks along the camera's back, upright, or with the camera's up when asked.
 	[Fact]
 	public void BillboardsFaceOrParallelTheCamera()
@@ -504,7 +501,7 @@ public class InteractionTests : IDisposable
 		AssertRot(Quaternion.Euler(30, 45, 20) * Quaternion.Euler(0, 180, 0), rolled.transform.rotation);
 	}
 
-	// J31: the target's right (-z when turned 90 degrees) becomes the follower's forward.
+	// The target's right (-z when turned 90 degrees) becomes the follower's forward.
 	[Fact]
 	public void FollowTransformFollowsWithOffsetAndAxes()
 	{
@@ -540,7 +537,7 @@ public class InteractionTests : IDisposable
 		return fade;
 	}
 
-	// J32: after a 0.5 s wait, alpha rises over 1 s (never past the material's 0.8) on a transparent
+	// After a 0.5 s wait, alpha rises over 1 s (never past the material's 0.8) on a transparent
 	// copy, then the opaque material comes back.
 	[Fact]
 	public void ObjectFadesInAfterItsDelay()
@@ -597,7 +594,7 @@ public class InteractionTests : IDisposable
 		return play;
 	}
 
-	// J33: a 1 s clip at speed 2 after 0.5 s: starts at 0.75 s (that frame's 0.25 s counts), done at 1 s,
+	// A 1 s clip at speed 2 after 0.5 s: starts at 0.75 s (that frame's 0.25 s counts), done at 1 s,
 	// the message the next frame.
 	[Fact]
 	public void PlayAnimationPlaysAfterItsDelayAndSendsWhenDone()
@@ -655,7 +652,7 @@ public class InteractionTests : IDisposable
 		Assert.Equal(4, r.got.Count);
 	}
 
-	// J34: 45 degrees a second about its own x, for 2 s, from a turn of 90 about y.
+	// 45 degrees a second about its own x, for 2 s, from a turn of 90 about y.
 	[Fact]
 	public void RotateObjectTurnsAboutItsAxis()
 	{

@@ -6,7 +6,7 @@ using StbImageWriteSharp;
 using UnityEngine;
 using Xunit;
 
-// The Telletia service jobs (J35-J38): OBB download, updater, uploads; and the streamed gallery (J11).
+// The Telletia service jobs: OBB download, updater, uploads; and the streamed gallery.
 // The web jobs talk over HTTP to the server stand-in (stubs/TelletiaServer) on 127.0.0.1.
 public class ServiceTests : IDisposable
 {
@@ -77,7 +77,7 @@ public class ServiceTests : IDisposable
 		return updater;
 	}
 
-	// J36: a newer version opens the Yes/No window and Yes opens its URL.
+	// A newer version opens the Yes/No window and Yes opens its URL.
 	[Fact]
 	public void UpdaterOffersANewerVersion()
 	{
@@ -137,7 +137,7 @@ public class ServiceTests : IDisposable
 		return g;
 	}
 
-	// J11: list.php gives the folder's images, they come through the download manager; the play
+	// List.php gives the folder's images, they come through the download manager; the play
 	// button of the *_VideoPreview image plays its video from the server.
 	[Fact]
 	public void GalleryStreamsTheServersFolder()
@@ -174,7 +174,7 @@ public class ServiceTests : IDisposable
 		}
 	}
 
-	// J11: 6 of 7 images are buffered; showing the 5th prebuffers the 7th, two ahead, and pushes the
+	// 6 of 7 images are buffered; showing the 5th prebuffers the 7th, two ahead, and pushes the
 	// 1st out, which is downloaded again when the 3rd shows (it prebuffers two back).
 	[Fact]
 	public void GalleryCacheIsBounded()
@@ -204,7 +204,7 @@ public class ServiceTests : IDisposable
 		Assert.True(Player.RunUntil(() => g.galleryIsOn, 0.02f, Wait));
 	}
 
-	// J11: an unknown list folder (404) leaves the gallery closed; a folder on disk is listed as is.
+	// An unknown list folder (404) leaves the gallery closed; a folder on disk is listed as is.
 	[Fact]
 	public void GalleryUnknownFolderAndDiskFolder()
 	{
@@ -262,7 +262,7 @@ public class ServiceTests : IDisposable
 		return obb;
 	}
 
-	// J35: no main OBB: Yes fetches it, loads it, then loads the next level.
+	// No main OBB: Yes fetches it, loads it, then loads the next level.
 	[Fact]
 	public void ObbIsFetchedThenTheNextLevelLoads()
 	{
@@ -316,7 +316,7 @@ public class ServiceTests : IDisposable
 		return up;
 	}
 
-	// J37: the photo is stored on the server and the link it answers is opened; for "mail" a mailto: with it.
+	// The photo is stored on the server and the link it answers is opened; for "mail" a mailto: with it.
 	[Fact]
 	public void ShareImageOpensTheLink()
 	{
@@ -335,7 +335,7 @@ public class ServiceTests : IDisposable
 		Assert.Matches(@"^mailto:\?subject=La%20Fabrique%20Cubiste&body=http://127\.0\.0\.1:\d+/shared/\w+\.jpg$", Player.OpenedUrls[1]);
 	}
 
-	// J38: the texture goes as a JPEG to each recipient, with progress windows, then the success window.
+	// The texture goes as a JPEG to each recipient, with progress windows, then the success window.
 	[Fact]
 	public void SendEmailListMailsEachRecipient()
 	{
@@ -357,7 +357,7 @@ public class ServiceTests : IDisposable
 		}
 	}
 
-	// The server's error answers: J37's error window (its Ok sends the message), J38's failure list.
+	// The server's error answers: the share's error window (its Ok sends the message), the mail's failure list.
 	[Fact]
 	public void ServerErrorAnswersShowErrorWindows()
 	{
