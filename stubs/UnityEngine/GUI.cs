@@ -207,7 +207,7 @@ namespace UnityEngine
 			return depths.TryGetValue(mb, out d) ? d : 0;
 		}
 
-		// Frame step 6: the frame's mouse events (from Input, then Player.Click) in ascending depth,
+		// The OnGUI pass of Player.Frame: the frame's mouse events (from Input, then Player.Click) in ascending depth,
 		// then one Repaint in descending depth.
 		internal static void RunOnGUI(List<MonoBehaviour> behaviours)
 		{
