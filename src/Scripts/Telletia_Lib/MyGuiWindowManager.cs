@@ -194,9 +194,9 @@ public class MyGuiWindowManager : MonoBehaviour
 
 	private void centerWindowsId(int ID)
 	{
-		Rect windReact = rectDict[ID];
-		windReact.center =  (new Vector2(Screen.width, Screen.height))/2;
-		rectDict[ID] = windReact;
+		Rect windowRect = rectDict[ID];
+		windowRect.center =  (new Vector2(Screen.width, Screen.height))/2;
+		rectDict[ID] = windowRect;
 	}
 
     /// <summary>
